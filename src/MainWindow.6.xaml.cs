@@ -1,0 +1,483 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Input;
+using System.Windows.Shapes;
+using System.Drawing;
+
+namespace fenvovo
+{
+    public partial class MainWindow : Window
+    {
+        /// <summary>
+        /// These fields are filled only by InitializeComponent. They stay null until it has run.
+        /// </summary>
+        internal DockPanel DockMain;
+        internal Menu menuMain;
+        internal MenuItem mnuFile;
+        internal MenuItem mnuDxfImport;
+        internal MenuItem mnuGerberImport;
+        internal MenuItem mnuClearImport;
+        internal MenuItem mnuImageSetteings;
+        internal MenuItem mnuClearBkImage;
+        internal MenuItem mnuPageSettings;
+        internal MenuItem mnuExit;
+        internal MenuItem mnuEdit;
+        internal MenuItem mnuCut;
+        internal MenuItem mnuCopy;
+        internal MenuItem mnuPaste;
+        internal MenuItem mnuDelete;
+        internal MenuItem mnuUndo;
+        internal MenuItem mnuRedo;
+        internal MenuItem mnuSelectAll;
+        internal MenuItem mnuView;
+        internal MenuItem mnuZoomIn;
+        internal MenuItem mnuZoomOut;
+        internal MenuItem mnuZoom50;
+        internal MenuItem mnuZoom75;
+        internal MenuItem mnuZoom100;
+        internal MenuItem mnuZoom150;
+        internal MenuItem mnuZoom200;
+        internal MenuItem mnuZoom400;
+        internal MenuItem mnuZoomFit;
+        internal MenuItem mnuZoom;
+        internal MenuItem mnuShowGrid;
+        internal MenuItem mnuGridIntervalSnap;
+        internal MenuItem MenuGridIntervalSettings;
+        internal MenuItem mnuShowMain;
+        internal MenuItem mnuShowSupport;
+        internal MenuItem mnuShowImport;
+        internal MenuItem mnuShowOffline;
+        internal MenuItem mnuShowPointNo;
+        internal MenuItem mnuToolSetting;
+        internal MenuItem mnuObj;
+        internal MenuItem mnuEnableMain;
+        internal MenuItem mnuEnableSupport;
+        internal MenuItem mnuPassingPoint;
+        internal MenuItem mnuMakePassingPoint;
+        internal MenuItem mnuMakeStopPoint;
+        internal MenuItem mnuArrow;
+        internal MenuItem mnuPoint;
+        internal MenuItem mnuLine;
+        internal MenuItem mnuEllipse;
+        internal MenuItem mnuEllipse2;
+        internal MenuItem mnuArc;
+        internal MenuItem mnuAutoArc;
+        internal MenuItem mnuChangeToPassingPoint;
+        internal MenuItem mnuChangeToStopPoint;
+        internal MenuItem mnuOrder;
+        internal MenuItem mnuToolOffset;
+        internal MenuItem mnuReverse;
+        internal MenuItem mnuPrevShape;
+        internal MenuItem mnuNextShape;
+        internal MenuItem mnuShapeProperty;
+        internal MenuItem mnuTool;
+        internal MenuItem mnuShapeCreate;
+        internal MenuItem mnuShapeModify;
+        internal MenuItem mnuShapeMove;
+        internal MenuItem mnuBulkSettingRAxis;
+        internal MenuItem mnuChangePoints;
+        internal MenuItem mnuAutoConnect;
+        internal MenuItem mnuImportAutoConnect;
+        internal MenuItem mnuSortByDirection;
+        internal MenuItem mnuShapeEllipseCreateByRadius;
+        internal MenuItem mnuShapeEllipseCreateMiddle;
+        internal MenuItem mnuShapePointCreateCenter;
+        internal MenuItem mnuShapeLineCreateCenter;
+        internal ToolBarTray toolBarTray1;
+        internal ToolBar toolBarMain;
+        internal Button btPageSettings;
+        internal Button btCut;
+        internal Button btCopy;
+        internal Button btPaste;
+        internal Button btDelete;
+        internal Button btUndo;
+        internal Button btRedo;
+        internal Button btZoomIn;
+        internal Button btZoomOut;
+        internal Button btZoom;
+        internal ToggleButton btShowGrid;
+        internal ToggleButton btGridIntervalSnap;
+        internal ToggleButton btShowMain;
+        internal ToggleButton btShowSupport;
+        internal ToggleButton btShowImport;
+        internal ToggleButton btShowOffline;
+        internal ToolBar toolBarObj;
+        internal ToggleButton btEnableMain;
+        internal ToggleButton btEnableSupport;
+        internal ToggleButton btMakePassingPoint;
+        internal ToggleButton btMakeStopPoint;
+        internal ToggleButton btArrow;
+        internal ToggleButton btPoint;
+        internal ToggleButton btLine;
+        internal ToggleButton btEllipse;
+        internal ToggleButton btEllipse2;
+        internal ToggleButton btArc;
+        internal ToggleButton btAutoArc;
+        internal ToggleButton btChangeToPassingPoint;
+        internal ToggleButton btChangeToStopPoint;
+        internal ToggleButton btOrder;
+        internal ToggleButton btToolOffset;
+        internal Button btImportAutoConnect;
+        internal Button btReverse;
+        internal Button btPrev;
+        internal Button btNext;
+        internal Button btProperty;
+        internal StatusBar statusBar1;
+        internal TextBlock tblkPointX;
+        internal TextBlock tblkPointY;
+        internal TextBlock tblZoom;
+        internal Grid PreviewGrid;
+        internal Grid label_area;
+        internal System.Windows.Controls.Image LabelImage;
+        internal Grid ruler_x;
+        internal Grid ruler_y;
+        internal Grid Grid_Preview;
+        /// <summary>
+        /// The scroll viewer listens to both KeyDown and PreviewKeyDown. The preview handler runs
+        /// first, before child elements see the key.
+        /// </summary>
+        internal ScrollViewer editScrollViewer;
+        /// <summary>
+        /// Mouse handlers go on Bk_Preview, renderImage and edit_Canvas. Because mouse events
+        /// bubble, one click can reach the same handler from more than one element.
+        /// </summary>
+        internal Grid Bk_Preview;
+        internal Canvas page_Canvas;
+        internal System.Windows.Controls.Image bkImage;
+        internal Canvas grid_Canvas;
+        internal System.Windows.Controls.Image renderImage;
+        internal System.Windows.Controls.Image renderImageMove;
+        internal Canvas edit_Canvas;
+        /// <summary>
+        /// menu1 is added last in PreviewGrid. With no row or column set, it sits above the other
+        /// children.
+        /// </summary>
+        internal Menu menu1;
+
+        /// <summary>
+        /// Builds the window tree in code. Commands are bound first because the menu items and tool
+        /// buttons below take the returned command objects. Top and bottom docked parts are added
+        /// before PreviewGrid, since the last DockPanel child fills the space left over. The add
+        /// order inside Bk_Preview sets drawing order: bkImage at the back, then grid_Canvas,
+        /// renderImage, renderImageMove, and edit_Canvas on top.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            Loaded += Window_Loaded;
+            Closing += Window_Closing;
+
+            BindCommand(ApplicationCommands.New, ExecutedCreateNew, CanExecuteCreateNew);
+            BindCommand(ApplicationCommands.Open, ExecutedOpen, CanExecuteOpen);
+            BindCommand(ApplicationCommands.SaveAs, ExecutedSaveAs, CanExecuteSaveAs);
+            BindCommand(ApplicationCommands.Save, ExecutedSave, CanExecuteSave);
+            BindCommand("JcsImport", ExecutedJcsImport, CanExecuteJcsImport);
+            BindCommand("JcsExport", ExecutedJcsExport, CanExecuteJcsExport);
+            RoutedCommand dxfImport = BindCommand("DxfImport", ExecutedDxfImport, CanExecuteDxfImport);
+            RoutedCommand gerberImport = BindCommand("GerberImport", ExecutedGerberImport, CanExecuteGerberImport);
+            BindCommand("JRCSync", ExecutedJRCSync, CanExecuteJRCSync);
+            RoutedCommand pageSettings = BindCommand("PageSettings", ExecutedPageSettings, CanExecutePageSettings);
+            RoutedCommand close = BindCommand(ApplicationCommands.Close, ExecutedClose, CanExecuteClose);
+            RoutedCommand cut = BindCommand(ApplicationCommands.Cut, ExecutedCut, CanExecuteCut);
+            RoutedCommand copy = BindCommand(ApplicationCommands.Copy, ExecutedCopy, CanExecuteCopy);
+            RoutedCommand paste = BindCommand(ApplicationCommands.Paste, ExecutedPaste, CanExecutePaste);
+            RoutedCommand undo = BindCommand(ApplicationCommands.Undo, ExecutedUndo, CanExecuteUndo);
+            RoutedCommand redo = BindCommand(ApplicationCommands.Redo, ExecutedRedo, CanExecuteRedo);
+            RoutedCommand delete = BindCommand(ApplicationCommands.Delete, ExecutedDelete, CanExecuteDelete);
+            RoutedCommand selectAll = BindCommand(ApplicationCommands.SelectAll, ExecutedSelectAll, CanExecuteSelectAll);
+            RoutedCommand propertyDlg = BindCommand("PropertyDlg", ExecutedPropertyDlg, CanExecutePropertyDlg);
+            RoutedCommand bkImageSettings = BindCommand("BkImageSettings", ExecutedBkImageSettings, CanExecuteBkImageSettings);
+            RoutedCommand clearBkImage = BindCommand("ClearBkImage", ExecutedClearBkImage, CanExecuteClearBkImage);
+            RoutedCommand clearImport = BindCommand("ClearImport", ExecutedClearImport, CanExecuteClearImport);
+            RoutedCommand zoomIn = BindCommand("ZoomIn", ExecutedZoomIn, CanExecuteZoomIn);
+            RoutedCommand zoomOut = BindCommand("ZoomOut", ExecutedZoomOut, CanExecuteZoomOut);
+            RoutedCommand zoomDlg = BindCommand("ZoomDlg", ExecutedZoomDlg, CanExecuteZoomDlg);
+            RoutedCommand zoom50 = BindCommand("Zoom50", ExecutedZoom50, CanExecuteZoom50);
+            RoutedCommand zoom75 = BindCommand("Zoom75", ExecutedZoom75, CanExecuteZoom75);
+            RoutedCommand zoom100 = BindCommand("Zoom100", ExecutedZoom100, CanExecuteZoom100);
+            RoutedCommand zoom150 = BindCommand("Zoom150", ExecutedZoom150, CanExecuteZoom150);
+            RoutedCommand zoom200 = BindCommand("Zoom200", ExecutedZoom200, CanExecuteZoom200);
+            RoutedCommand zoom400 = BindCommand("Zoom400", ExecutedZoom400, CanExecuteZoom400);
+            RoutedCommand zoomFit = BindCommand("ZoomFit", ExecutedZoomFit, CanExecuteZoomFit);
+            RoutedCommand enableMain = BindCommand("EnableMain", ExecutedEnableMain, CanExecuteEnableMain);
+            RoutedCommand enableSupport = BindCommand("EnableSupport", ExecutedEnableSupport, CanExecuteEnableSupport);
+            RoutedCommand showMain = BindCommand("ShowMain", ExecutedShowMain, CanExecuteShowMain);
+            RoutedCommand showSupport = BindCommand("ShowSupport", ExecutedShowSupport, CanExecuteShowSupport);
+            RoutedCommand showImport = BindCommand("ShowImport", ExecutedShowImport, CanExecuteShowImport);
+            RoutedCommand showOffline = BindCommand("ShowOffline", ExecutedShowOffline, CanExecuteShowOffline);
+            RoutedCommand showPointNo = BindCommand("ShowPointNo", ExecutedShowPointNo, CanExecuteShowPointNo);
+            RoutedCommand showGrid = BindCommand("ShowGrid", ExecutedShowGrid, CanExecuteShowGrid);
+            RoutedCommand gridIntervalSettings = BindCommand("GridIntervalSettings", ExecutedGridIntervalSettings, CanExecuteGridIntervalSettings);
+            RoutedCommand toolSetting = BindCommand("ToolSetting", ExecuteToolSetting, CanExecuteToolSetting);
+            BindCommand("ChangeLanguage", ExecutedChangeLanguage, CanExcecuteChangeLanguage);
+            RoutedCommand arrow = BindCommand("Arrow", ExecutedArrow, CanExecuteArrow);
+            RoutedCommand point = BindCommand("Point", ExecutedPoint, CanExecutePoint);
+            RoutedCommand line = BindCommand("Line", ExecutedLine, CanExecuteLine);
+            RoutedCommand ellipse = BindCommand("Ellipse", ExecutedEllipse, CanExecuteEllipse);
+            RoutedCommand ellipse2 = BindCommand("Ellipse2", ExecutedEllipse2, CanExecuteEllipse2);
+            RoutedCommand arc = BindCommand("Arc", ExecutedArc, CanExecuteArc);
+            RoutedCommand autoArc = BindCommand("AutoArc", ExecutedAutoArc, CanExecuteAutoArc);
+            RoutedCommand reverse = BindCommand("Reverse", ExecutedReverse, CanExecuteReverse);
+            RoutedCommand order = BindCommand("Order", ExecutedOrder, CanExecuteOrder);
+            RoutedCommand toolOffset = BindCommand("ToolOffset", ExecutedToolOffset, CanExecuteToolOffset);
+            RoutedCommand shapeCreate = BindCommand("ShapeCreate", ExecutedShapeCreate, CanExecuteShapeCreate);
+            RoutedCommand shapeModify = BindCommand("ShapeModify", ExecutedShapeModify, CanExecuteShapeModify);
+            RoutedCommand shapeMove = BindCommand("ShapeMove", ExecutedShapeMove, CanExecuteShapeMove);
+            RoutedCommand bulkSettingRAxis = BindCommand("BulkSettingRAxis", ExecutedBulkSettingRAxis, CanExecuteBulkSettingRAxis);
+            RoutedCommand changePoints = BindCommand("ChangePoints", ExecutedChangePoints, CanExecuteChangePoints);
+            RoutedCommand autoConnect = BindCommand("AutoConnect", ExecutedAutoConnect, CanExecuteAutoConnect);
+            RoutedCommand importAutoConnect = BindCommand("ImportAutoConnect", ExecutedImportAutoConnect, CanExecuteImportAutoConnect);
+            RoutedCommand sortByDirection = BindCommand("SortByDirection", ExecutedSortByDirection, CanExecuteSortByDirection);
+            RoutedCommand ellipseCreateByRadius = BindCommand("EllipseCreateByRadius", ExecutedEllipseCreateByRadius, CanExecuteEllipseCreateByRadius);
+            RoutedCommand ellipseCreateMiddle = BindCommand("EllipseCreateMiddle", ExecutedEllipseCreateMiddle, CanExecuteEllipseCreateMiddle);
+            RoutedCommand pointCreateCenter = BindCommand("PointCreateCenter", ExecutedPointCreateCenter, CanExecutePointCreateCenter);
+            RoutedCommand lineCreateCenter = BindCommand("LineCreateCenter", ExecutedLineCreateCenter, CanExecuteLineCreateCenter);
+            RoutedCommand shapeSelPrev = BindCommand("ShapeSelPrev", ExecutedShapeSelPrev, CanExecuteShapeSelPrev);
+            RoutedCommand shapeSelNext = BindCommand("ShapeSelNext", ExecutedShapeSelNext, CanExecuteShapeSelNext);
+            BindCommand(ApplicationCommands.Help, ExecutedHelp, CanExecuteHelp);
+            BindCommand("AppInfo", ExecutedAppInfo, CanExecuteAppInfo);
+            RoutedCommand makePassingPoint = BindCommand("MakePassingPoint", ExecutedMakePassingPoint, CanExecuteMakePassingPoint);
+            RoutedCommand makeStopPoint = BindCommand("MakeStopPoint", ExecutedMakeStopPoint, CanExecuteMakeStopPoint);
+            RoutedCommand changeToPassingPoint = BindCommand("ChangeToPassingPoint", ExecutedChangeToPassingPoint, CanExecuteChangeToPassingPoint);
+            RoutedCommand changeToStopPoint = BindCommand("ChangeToStopPoint", ExecutedChangeToStopPoint, CanExecuteChangeToStopPoint);
+            RoutedCommand gridIntervalSnap = BindCommand("GridIntervalSnap", ExecutedGridIntervalSnap, CanExecuteGridIntervalSnap);
+
+            DockMain = new DockPanel();
+            Content = DockMain;
+
+            menuMain = new Menu();
+            DockPanel.SetDock(menuMain, Dock.Top);
+            DockMain.Children.Add(menuMain);
+
+            mnuFile = AddMenuItem(menuMain, null);
+            mnuDxfImport = AddMenuItem(mnuFile, dxfImport);
+            mnuGerberImport = AddMenuItem(mnuFile, gerberImport);
+            mnuClearImport = AddMenuItem(mnuFile, clearImport);
+            mnuImageSetteings = AddMenuItem(mnuFile, bkImageSettings);
+            mnuClearBkImage = AddMenuItem(mnuFile, clearBkImage);
+            mnuPageSettings = AddMenuItem(mnuFile, pageSettings);
+            mnuExit = AddMenuItem(mnuFile, close);
+
+            mnuEdit = AddMenuItem(menuMain, null);
+            mnuCut = AddMenuItem(mnuEdit, cut);
+            mnuCopy = AddMenuItem(mnuEdit, copy);
+            mnuPaste = AddMenuItem(mnuEdit, paste);
+            mnuDelete = AddMenuItem(mnuEdit, delete);
+            mnuUndo = AddMenuItem(mnuEdit, undo);
+            mnuRedo = AddMenuItem(mnuEdit, redo);
+            mnuSelectAll = AddMenuItem(mnuEdit, selectAll);
+
+            mnuView = AddMenuItem(menuMain, null);
+            mnuZoomIn = AddMenuItem(mnuView, zoomIn);
+            mnuZoomOut = AddMenuItem(mnuView, zoomOut);
+            mnuZoom50 = AddMenuItem(mnuView, zoom50);
+            mnuZoom75 = AddMenuItem(mnuView, zoom75);
+            mnuZoom100 = AddMenuItem(mnuView, zoom100);
+            mnuZoom150 = AddMenuItem(mnuView, zoom150);
+            mnuZoom200 = AddMenuItem(mnuView, zoom200);
+            mnuZoom400 = AddMenuItem(mnuView, zoom400);
+            mnuZoomFit = AddMenuItem(mnuView, zoomFit);
+            mnuZoom = AddMenuItem(mnuView, zoomDlg);
+            mnuShowGrid = AddMenuItem(mnuView, showGrid);
+            mnuGridIntervalSnap = AddMenuItem(mnuView, gridIntervalSnap);
+            MenuGridIntervalSettings = AddMenuItem(mnuView, gridIntervalSettings);
+            mnuShowMain = AddMenuItem(mnuView, showMain);
+            mnuShowSupport = AddMenuItem(mnuView, showSupport);
+            mnuShowImport = AddMenuItem(mnuView, showImport);
+            mnuShowOffline = AddMenuItem(mnuView, showOffline);
+            mnuShowPointNo = AddMenuItem(mnuView, showPointNo);
+            mnuToolSetting = AddMenuItem(mnuView, toolSetting);
+
+            mnuObj = AddMenuItem(menuMain, null);
+            mnuEnableMain = AddMenuItem(mnuObj, enableMain);
+            mnuEnableSupport = AddMenuItem(mnuObj, enableSupport);
+            mnuPassingPoint = AddMenuItem(mnuObj, null);
+            mnuMakePassingPoint = AddMenuItem(mnuPassingPoint, makePassingPoint);
+            mnuMakeStopPoint = AddMenuItem(mnuPassingPoint, makeStopPoint);
+            mnuArrow = AddMenuItem(mnuObj, arrow);
+            mnuPoint = AddMenuItem(mnuObj, point);
+            mnuLine = AddMenuItem(mnuObj, line);
+            mnuEllipse = AddMenuItem(mnuObj, ellipse);
+            mnuEllipse2 = AddMenuItem(mnuObj, ellipse2);
+            mnuArc = AddMenuItem(mnuObj, arc);
+            mnuAutoArc = AddMenuItem(mnuObj, autoArc);
+            mnuChangeToPassingPoint = AddMenuItem(mnuObj, changeToPassingPoint);
+            mnuChangeToStopPoint = AddMenuItem(mnuObj, changeToStopPoint);
+            mnuOrder = AddMenuItem(mnuObj, order);
+            mnuToolOffset = AddMenuItem(mnuObj, toolOffset);
+            mnuReverse = AddMenuItem(mnuObj, reverse);
+            mnuPrevShape = AddMenuItem(mnuObj, shapeSelPrev);
+            mnuNextShape = AddMenuItem(mnuObj, shapeSelNext);
+            mnuShapeProperty = AddMenuItem(mnuObj, propertyDlg);
+
+            mnuTool = AddMenuItem(menuMain, null);
+            mnuShapeCreate = AddMenuItem(mnuTool, shapeCreate);
+            mnuShapeModify = AddMenuItem(mnuTool, shapeModify);
+            mnuShapeMove = AddMenuItem(mnuTool, shapeMove);
+            mnuBulkSettingRAxis = AddMenuItem(mnuTool, bulkSettingRAxis);
+            mnuChangePoints = AddMenuItem(mnuTool, changePoints);
+            mnuAutoConnect = AddMenuItem(mnuTool, autoConnect);
+            mnuImportAutoConnect = AddMenuItem(mnuTool, importAutoConnect);
+            mnuSortByDirection = AddMenuItem(mnuTool, sortByDirection);
+            mnuShapeEllipseCreateByRadius = AddMenuItem(mnuTool, ellipseCreateByRadius);
+            mnuShapeEllipseCreateMiddle = AddMenuItem(mnuTool, ellipseCreateMiddle);
+            mnuShapePointCreateCenter = AddMenuItem(mnuTool, pointCreateCenter);
+            mnuShapeLineCreateCenter = AddMenuItem(mnuTool, lineCreateCenter);
+
+            toolBarTray1 = new ToolBarTray();
+            DockPanel.SetDock(toolBarTray1, Dock.Top);
+            DockMain.Children.Add(toolBarTray1);
+
+            toolBarMain = new ToolBar();
+            toolBarTray1.ToolBars.Add(toolBarMain);
+            btPageSettings = AddToolButton<Button>(toolBarMain, pageSettings);
+            btCut = AddToolButton<Button>(toolBarMain, cut);
+            btCopy = AddToolButton<Button>(toolBarMain, copy);
+            btPaste = AddToolButton<Button>(toolBarMain, paste);
+            btDelete = AddToolButton<Button>(toolBarMain, delete);
+            btUndo = AddToolButton<Button>(toolBarMain, undo);
+            btRedo = AddToolButton<Button>(toolBarMain, redo);
+            btZoomIn = AddToolButton<Button>(toolBarMain, zoomIn);
+            btZoomOut = AddToolButton<Button>(toolBarMain, zoomOut);
+            btZoom = AddToolButton<Button>(toolBarMain, zoomDlg);
+            btShowGrid = AddToolButton<ToggleButton>(toolBarMain, showGrid);
+            btGridIntervalSnap = AddToolButton<ToggleButton>(toolBarMain, gridIntervalSnap);
+            btShowMain = AddToolButton<ToggleButton>(toolBarMain, showMain);
+            btShowSupport = AddToolButton<ToggleButton>(toolBarMain, showSupport);
+            btShowImport = AddToolButton<ToggleButton>(toolBarMain, showImport);
+            btShowOffline = AddToolButton<ToggleButton>(toolBarMain, showOffline);
+
+            toolBarObj = new ToolBar();
+            toolBarTray1.ToolBars.Add(toolBarObj);
+            btEnableMain = AddToolButton<ToggleButton>(toolBarObj, enableMain);
+            btEnableSupport = AddToolButton<ToggleButton>(toolBarObj, enableSupport);
+            btMakePassingPoint = AddToolButton<ToggleButton>(toolBarObj, makePassingPoint);
+            btMakeStopPoint = AddToolButton<ToggleButton>(toolBarObj, makeStopPoint);
+            btArrow = AddToolButton<ToggleButton>(toolBarObj, arrow);
+            btPoint = AddToolButton<ToggleButton>(toolBarObj, point);
+            btLine = AddToolButton<ToggleButton>(toolBarObj, line);
+            btEllipse = AddToolButton<ToggleButton>(toolBarObj, ellipse);
+            btEllipse2 = AddToolButton<ToggleButton>(toolBarObj, ellipse2);
+            btArc = AddToolButton<ToggleButton>(toolBarObj, arc);
+            btAutoArc = AddToolButton<ToggleButton>(toolBarObj, autoArc);
+            btChangeToPassingPoint = AddToolButton<ToggleButton>(toolBarObj, changeToPassingPoint);
+            btChangeToStopPoint = AddToolButton<ToggleButton>(toolBarObj, changeToStopPoint);
+            btOrder = AddToolButton<ToggleButton>(toolBarObj, order);
+            btToolOffset = AddToolButton<ToggleButton>(toolBarObj, toolOffset);
+            btImportAutoConnect = AddToolButton<Button>(toolBarObj, importAutoConnect);
+            btReverse = AddToolButton<Button>(toolBarObj, reverse);
+            btPrev = AddToolButton<Button>(toolBarObj, shapeSelPrev);
+            btNext = AddToolButton<Button>(toolBarObj, shapeSelNext);
+            btProperty = AddToolButton<Button>(toolBarObj, propertyDlg);
+
+            statusBar1 = new StatusBar();
+            DockPanel.SetDock(statusBar1, Dock.Bottom);
+            DockMain.Children.Add(statusBar1);
+            tblkPointX = new TextBlock();
+            statusBar1.Items.Add(tblkPointX);
+            tblkPointY = new TextBlock();
+            statusBar1.Items.Add(tblkPointY);
+            tblZoom = new TextBlock();
+            statusBar1.Items.Add(tblZoom);
+
+            PreviewGrid = new Grid();
+            DockMain.Children.Add(PreviewGrid);
+
+            label_area = new Grid();
+            PreviewGrid.Children.Add(label_area);
+            LabelImage = new System.Windows.Controls.Image();
+            label_area.Children.Add(LabelImage);
+
+            ruler_x = new Grid();
+            PreviewGrid.Children.Add(ruler_x);
+            ruler_y = new Grid();
+            PreviewGrid.Children.Add(ruler_y);
+
+            Grid_Preview = new Grid();
+            PreviewGrid.Children.Add(Grid_Preview);
+
+            editScrollViewer = new ScrollViewer();
+            editScrollViewer.ScrollChanged += editScrollViewer_ScrollChanged;
+            editScrollViewer.SizeChanged += editScrollViewer_SizeChanged;
+            editScrollViewer.KeyDown += editScrollViewe_KeyDown;
+            editScrollViewer.PreviewKeyDown += editScrollViewer_PreviewKeyDown;
+            Grid_Preview.Children.Add(editScrollViewer);
+
+            Bk_Preview = new Grid();
+            Bk_Preview.MouseLeftButtonDown += editScrollViewer_MouseLeftButtonDown;
+            Bk_Preview.MouseLeftButtonUp += editScrollViewer_MouseLeftButtonUp;
+            Bk_Preview.MouseMove += editScrollViewer_MouseMove;
+            Bk_Preview.MouseWheel += editScrollViewer_MouseWheel;
+            editScrollViewer.Content = Bk_Preview;
+
+            page_Canvas = new Canvas();
+            Bk_Preview.Children.Add(page_Canvas);
+            bkImage = new System.Windows.Controls.Image();
+            page_Canvas.Children.Add(bkImage);
+
+            grid_Canvas = new Canvas();
+            Bk_Preview.Children.Add(grid_Canvas);
+
+            renderImage = new System.Windows.Controls.Image();
+            renderImage.MouseLeftButtonDown += editScrollViewer_MouseLeftButtonDown;
+            renderImage.MouseLeftButtonUp += editScrollViewer_MouseLeftButtonUp;
+            renderImage.MouseMove += editScrollViewer_MouseMove;
+            Bk_Preview.Children.Add(renderImage);
+
+            renderImageMove = new System.Windows.Controls.Image();
+            Bk_Preview.Children.Add(renderImageMove);
+
+            edit_Canvas = new Canvas();
+            edit_Canvas.MouseLeftButtonDown += editScrollViewer_MouseLeftButtonDown;
+            edit_Canvas.MouseLeftButtonUp += editScrollViewer_MouseLeftButtonUp;
+            edit_Canvas.MouseMove += editScrollViewer_MouseMove;
+            Bk_Preview.Children.Add(edit_Canvas);
+
+            menu1 = new Menu();
+            PreviewGrid.Children.Add(menu1);
+        }
+
+        private RoutedCommand BindCommand(string name, ExecutedRoutedEventHandler executed, CanExecuteRoutedEventHandler canExecute)
+        {
+            // The name serves as both text and command name. Each call makes a new command, so two
+            // calls with the same string give two unrelated commands. Menus and buttons must use
+            // the returned object, not the string.
+            return BindCommand(new RoutedUICommand(name, name, typeof(MainWindow)), executed, canExecute);
+        }
+
+        private RoutedCommand BindCommand(RoutedCommand command, ExecutedRoutedEventHandler executed, CanExecuteRoutedEventHandler canExecute)
+        {
+            // The binding goes into this window's CommandBindings, so these commands only run or
+            // enable when routing reaches this window.
+            CommandBinding binding = new CommandBinding(command);
+            binding.Executed += executed;
+            binding.CanExecute += canExecute;
+            CommandBindings.Add(binding);
+            return command;
+        }
+
+        /// <summary>
+        /// A null command makes a plain submenu header, as with mnuFile or mnuPassingPoint. No
+        /// Header is set here, so any text must come from the command or be set later.
+        /// </summary>
+        private static MenuItem AddMenuItem(ItemsControl parent, ICommand command)
+        {
+            MenuItem item = new MenuItem();
+            item.Command = command;
+            parent.Items.Add(item);
+            return item;
+        }
+
+        /// <summary>
+        /// The ButtonBase constraint lets one helper make both Button and ToggleButton. For a
+        /// ToggleButton, only Command is set, so IsChecked is not tied to the command's state here.
+        /// </summary>
+        private static T AddToolButton<T>(ToolBar toolBar, ICommand command) where T : ButtonBase, new()
+        {
+            T button = new T();
+            button.Command = command;
+            toolBar.Items.Add(button);
+            return button;
+        }
+    }
+}
