@@ -93,10 +93,18 @@ namespace fenvovo
                     logArgs.Add("R軸数指定:" + ProjectMng.EnableRAxis);
 
                 }
+                else
+                {
+                    App.paramPath = e.Args[iLoop];
+                }
             }
 
             logArgs.Add("");
             string logString = string.Join("\r\n", logArgs);
+
+            MainWindow mainWnd = new MainWindow();
+            this.MainWindow = mainWnd;
+            mainWnd.Show();
         }
 
         //注意：この処理中は全画面からの受信が止まるので、できるだけ短く！！
