@@ -2,7 +2,6 @@ using System.IO;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Controls;
-using Jollystick = JgUtility.Jollystick;
 
 namespace fenvovo
 {
@@ -130,20 +129,5 @@ namespace fenvovo
         public static readonly RoutedCommand commandShapeCreate = new RoutedCommand();                  // Shape Creating
         public static readonly RoutedCommand commandShapeModify = new RoutedCommand();                  // Shape Modifying
         public static readonly RoutedCommand commandShapeMove = new RoutedCommand();                    // Shape Moving
-
-        /// <summary>
-        /// The flags are static, so every MainWindow instance shares one value, and the value lasts
-        /// for the life of the process. All view layers start out shown.
-        /// </summary>
-        private static bool isShowGrid = true;
-        private static bool isShowMain = true;
-        private static bool isShowSupport = true;
-        private static bool isShowImport = true;
-        private static bool isShowOffline = true;
-        private static bool isShowPointNo = true;
-        /// <summary>
-        /// Starts false. Being static, a single value covers every window instance.
-        /// </summary>
-        private static bool isWindowClosing = false;
      }
 }

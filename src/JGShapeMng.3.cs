@@ -36,7 +36,7 @@ namespace fenvovo
                 DebugMng.DPRINTF("offsettype:" + jGShape.IsToolOffsetStatus);
                 switch (jGShape.IsToolOffsetStatus)
                 {
-                    case JGShapeMng.ToolOffsetStatus.create:
+                    case ToolOffsetStatus.create:
                         // The operation is filled twice. The first call is made before the
                         // coordinates are replaced, and the second carries the shape after
                         // CopyCoordinateFromToolOffset. The copy must stay between the two calls.
@@ -46,7 +46,7 @@ namespace fenvovo
                         jGShape.CopyCoordinateFromToolOffset();
                         createOperation.SetOperationData(index, jGShape, true, tempConnectStart, tempConnectEnd, this);
                         break;
-                    case JGShapeMng.ToolOffsetStatus.move:
+                    case ToolOffsetStatus.move:
                         MoveOperation moveOperation = undoMng.GetUndoOperation(OperationType.move) as MoveOperation;
                         // The call with true records the state before the copy, and the call with
                         // false after line 52 records the result. Swapping them would make undo
@@ -56,7 +56,7 @@ namespace fenvovo
                         jGShape.CopyCoordinateFromToolOffset();
                         moveOperation.SetOperationData(false, index, jGShape, true, tempConnectStart, tempConnectEnd, this);
                         break;
-                    case JGShapeMng.ToolOffsetStatus.delete:
+                    case ToolOffsetStatus.delete:
                         DeleteOperation deleteOperation = undoMng.GetUndoOperation(OperationType.delete) as DeleteOperation;
                         DeleteShapeFromCanvas(jGShape);
                         // When the first shape of the path is deleted, the next shape takes over
@@ -92,7 +92,7 @@ namespace fenvovo
                         deleteOperation.SetOperationData(index, jGShape, true, tempConnectStart, tempConnectEnd, this);
                         break;
                 }
-                jGShape.IsToolOffsetStatus = JGShapeMng.ToolOffsetStatus.none;
+                jGShape.IsToolOffsetStatus = ToolOffsetStatus.none;
                 // One undo operation is pushed per shape, inside the same Begin/End record, so the
                 // whole fix undoes as one step.
                 undoMng.PushUndoOperation();
@@ -459,7 +459,7 @@ namespace fenvovo
                 }
                 // The next shape is marked as moved so that ToolOffsetFix writes back its new
                 // start.
-                nextShape.IsToolOffsetStatus = JGShapeMng.ToolOffsetStatus.move;
+                nextShape.IsToolOffsetStatus = ToolOffsetStatus.move;
             }
             else //線
             {
@@ -544,7 +544,7 @@ namespace fenvovo
                 {
                     if (!JudgmentArcPointLocation(cx2, cy2, nextShape)) nextShape.UpdateToolOffsetArcPoint(cx2, cy2);
                 }
-                nextShape.IsToolOffsetStatus = JGShapeMng.ToolOffsetStatus.move;
+                nextShape.IsToolOffsetStatus = ToolOffsetStatus.move;
             }
             else
             {
@@ -562,7 +562,7 @@ namespace fenvovo
                     {
                         if (!JudgmentArcPointLocation(cx2, cy2, nextShape)) nextShape.UpdateToolOffsetArcPoint(cx2, cy2);
                     }
-                    nextShape.IsToolOffsetStatus = JGShapeMng.ToolOffsetStatus.move;
+                    nextShape.IsToolOffsetStatus = ToolOffsetStatus.move;
                 }
                 else if (currentShape.IsToolOffsetStatus == ToolOffsetStatus.create)
                 {
@@ -730,7 +730,7 @@ namespace fenvovo
                 }
                 // The next shape is marked as moved even if it was created, so ToolOffsetFix
                 // records its new start.
-                nextShape.IsToolOffsetStatus = JGShapeMng.ToolOffsetStatus.move;
+                nextShape.IsToolOffsetStatus = ToolOffsetStatus.move;
             }
             else
             {

@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Shapes;
 using System.Windows;
-using fenvovo.Data;
-using fenvovo.Managers;
-using fenvovo.Source;
 
 namespace fenvovo
 {
@@ -54,7 +51,7 @@ namespace fenvovo
                     tmpShape.ToolOffsetPt3.X = 0;
                     tmpShape.ToolOffsetPt3.Y = 0;
                     tmpShape.IsToolOffset = true;
-                    tmpShape.IsToolOffsetStatus = Data.ToolOffsetStatus.create;
+                    tmpShape.IsToolOffsetStatus = ToolOffsetStatus.create;
                     ToolOffsetConnect(currentShape, tmpShape);
                     // For the starting shape the connector is joined only on its current side; the
                     // link to nextShape is left out.
@@ -86,17 +83,17 @@ namespace fenvovo
                             }
                             tmpDx = 0.0f;
                             tmpDy = 0.0f;
-                            startAngle = Data.JgMath.CulcConvertRadian2Deglee(Data.JgMath.CulcRadian(tmpStartShape.Pt1.X, tmpStartShape.Pt1.Y, tmpStartShape.Pt2.X, tmpStartShape.Pt2.Y));
+                            startAngle = JgMath.CulcConvertRadian2Deglee(JgMath.CulcRadian(tmpStartShape.Pt1.X, tmpStartShape.Pt1.Y, tmpStartShape.Pt2.X, tmpStartShape.Pt2.Y));
                             // This offset of half the tool size at 90 degrees to the chord is
                             // computed but not read again in this method.
-                            Data.JgMath.CulcDisplacement(startAngle + 90.0f, ProjectMng.ToolSize / 2.0f, ref tmpDx, ref tmpDy);
+                            JgMath.CulcDisplacement(startAngle + 90.0f, ProjectMng.ToolSize / 2.0f, ref tmpDx, ref tmpDy);
 
                             tmpShape.ToolOffsetPt1.X = currentShape.ToolOffsetPt2.X;
                             tmpShape.ToolOffsetPt1.Y = currentShape.ToolOffsetPt2.Y;
                             tmpShape.ToolOffsetPt2.X = nextShape.ToolOffsetPt1.X;
                             tmpShape.ToolOffsetPt2.Y = nextShape.ToolOffsetPt1.Y;
 
-                            Data.JgMath.ptlinepos linere = Data.JgMath.ptlinepos.invalid;
+                            JgMath.ptlinepos linere = JgMath.ptlinepos.invalid;
                             bool isClock = true;
                             bool isUseLine = false;
 
@@ -108,24 +105,24 @@ namespace fenvovo
                                 double cx2 = 0;
                                 double cy2 = 0;
 
-                                Data.JgMath.CenterFrom3pt(currentShape.Pt1.X, currentShape.Pt1.Y,
+                                JgMath.CenterFrom3pt(currentShape.Pt1.X, currentShape.Pt1.Y,
                                                             currentShape.Pt2.X, currentShape.Pt2.Y,
                                                             currentShape.Pt3.X, currentShape.Pt3.Y,
                                                             ref cx1, ref cy1);
-                                Data.JgMath.CenterFrom3pt(nextShape.Pt1.X, nextShape.Pt1.Y,
+                                JgMath.CenterFrom3pt(nextShape.Pt1.X, nextShape.Pt1.Y,
                                                             nextShape.Pt2.X, nextShape.Pt2.Y,
                                                             nextShape.Pt3.X, nextShape.Pt3.Y,
                                                             ref cx2, ref cy2);
 
-                                double d1 = Data.JgMath.CulcDist(cx1, cy1, currentShape.ToolOffsetPt1.X, currentShape.ToolOffsetPt1.Y, true);
-                                double d2 = Data.JgMath.CulcDist(cx2, cy2, nextShape.ToolOffsetPt1.X, nextShape.ToolOffsetPt1.Y, true);
-                                double ctd = Data.JgMath.CulcDist(cx1, cy1, cx2, cy2, true);
+                                double d1 = JgMath.CulcDist(cx1, cy1, currentShape.ToolOffsetPt1.X, currentShape.ToolOffsetPt1.Y, true);
+                                double d2 = JgMath.CulcDist(cx2, cy2, nextShape.ToolOffsetPt1.X, nextShape.ToolOffsetPt1.Y, true);
+                                double ctd = JgMath.CulcDist(cx1, cy1, cx2, cy2, true);
 
                                 if (d1 > d2)
                                 {
                                     if (d1 > d2 + ctd)
                                     {
-                                        linere = Data.JgMath.PointLineRelation(nextShape.Pt3.X, nextShape.Pt3.Y,
+                                        linere = JgMath.PointLineRelation(nextShape.Pt3.X, nextShape.Pt3.Y,
                                                                                 nextShape.Pt2.X, nextShape.Pt2.Y,
                                                                                 nextShape.Pt1.X, nextShape.Pt1.Y);
                                         isUseLine = true;
@@ -135,7 +132,7 @@ namespace fenvovo
                                 {
                                     if (d2 > d1 + ctd)
                                     {
-                                        linere = Data.JgMath.PointLineRelation(currentShape.Pt3.X, currentShape.Pt3.Y,
+                                        linere = JgMath.PointLineRelation(currentShape.Pt3.X, currentShape.Pt3.Y,
                                                                                 currentShape.Pt2.X, currentShape.Pt2.Y,
                                                                                 currentShape.Pt1.X, currentShape.Pt1.Y);
                                         isUseLine = true;
@@ -148,7 +145,7 @@ namespace fenvovo
                                 // Pt3 lying to the left of the Pt2 to Pt1 line means
                                 // counter-clockwise; any other result, including invalid, is
                                 // treated as clockwise.
-                                if (linere == Data.JgMath.ptlinepos.left)
+                                if (linere == JgMath.ptlinepos.left)
                                 {
                                     isClock = false;
                                 }
@@ -160,10 +157,10 @@ namespace fenvovo
                             }
                             else
                             {
-                                linere = Data.JgMath.PointLineRelation(tmpStartShape.Pt3.X, tmpStartShape.Pt3.Y,
+                                linere = JgMath.PointLineRelation(tmpStartShape.Pt3.X, tmpStartShape.Pt3.Y,
                                                                             tmpStartShape.Pt2.X, tmpStartShape.Pt2.Y,
                                                                             tmpStartShape.Pt1.X, tmpStartShape.Pt1.Y);
-                                if (linere == Data.JgMath.ptlinepos.left)
+                                if (linere == JgMath.ptlinepos.left)
                                 {
                                     isClock = false;
                                 }
@@ -178,7 +175,7 @@ namespace fenvovo
                             // The connector's middle offset point lies on the arc from its offset
                             // start to its offset end, bulging to the side set by isClock around
                             // currentShape's end point.
-                            Data.JgMath.CulcArcPointFrom3Pt(tmpShape.ToolOffsetPt1.X, tmpShape.ToolOffsetPt1.Y,
+                            JgMath.CulcArcPointFrom3Pt(tmpShape.ToolOffsetPt1.X, tmpShape.ToolOffsetPt1.Y,
                                                             tmpShape.ToolOffsetPt2.X, tmpShape.ToolOffsetPt2.Y,
                                                             currentShape.Pt2.X, currentShape.Pt2.Y,
                                                             isClock, ref newPx, ref newPy);
@@ -186,7 +183,7 @@ namespace fenvovo
                             tmpShape.ToolOffsetPt3.X = newPx;
                             tmpShape.ToolOffsetPt3.Y = newPy;
                             tmpShape.IsToolOffset = true;
-                            tmpShape.IsToolOffsetStatus = Data.ToolOffsetStatus.create;
+                            tmpShape.IsToolOffsetStatus = ToolOffsetStatus.create;
                             ToolOffsetConnect(currentShape, tmpShape);
                             if (!IsStart)
                             {
@@ -200,7 +197,7 @@ namespace fenvovo
                             // Neighbours created as connectors in this pass are skipped; only
                             // existing shapes have their middle offset point checked and, if
                             // needed, moved.
-                            if (currentShape.IsToolOffsetStatus != Data.ToolOffsetStatus.create)
+                            if (currentShape.IsToolOffsetStatus != ToolOffsetStatus.create)
                             {
                                 if (currentShape.ShapeOffsetType == ShapeOffsetType.arc)
                                 {
@@ -230,7 +227,7 @@ namespace fenvovo
 
                             // Same check for the following shape. centerX and centerY are reused,
                             // and GetArcCenterPoint overwrites them.
-                            if (nextShape.IsToolOffsetStatus != Data.ToolOffsetStatus.create)
+                            if (nextShape.IsToolOffsetStatus != ToolOffsetStatus.create)
                             {
                                 if (nextShape.ShapeOffsetType == ShapeOffsetType.arc)
                                 {
@@ -299,7 +296,7 @@ namespace fenvovo
             r2 = nextShape.GetRadius(false);
             System.Boolean isClockWise_Current = currentShape.GetArcIsClockWise(false);
             // Two circles give up to two crossing points; a false result means they do not cross.
-            IsRet = Data.JgMath.CulcCrossPointArcAndArc(cx1, cy1, cx2, cy2, r1, r2, out tmpX1, out tmpY1, out tmpX2, out tmpY2);
+            IsRet = JgMath.CulcCrossPointArcAndArc(cx1, cy1, cx2, cy2, r1, r2, out tmpX1, out tmpY1, out tmpX2, out tmpY2);
 
             // 変化した交点は現在の形状の範囲内か基準座標より180°以内か
             //→入力された交点でドリルパスの始点、終点を判定させるものなので↑の判定条件は除外する
@@ -322,13 +319,13 @@ namespace fenvovo
 
                 //交点が形状①の判定
                 {
-                    degStart = Data.JgMath.CulcConvertRadian2Deglee(Data.JgMath.CulcRadian(cx1, cy1, currentShape.Pt1.X, currentShape.Pt1.Y));
+                    degStart = JgMath.CulcConvertRadian2Deglee(JgMath.CulcRadian(cx1, cy1, currentShape.Pt1.X, currentShape.Pt1.Y));
                     AngleCnv(degStart, out degStart);
-                    degEnd = Data.JgMath.CulcConvertRadian2Deglee(Data.JgMath.CulcRadian(cx1, cy1, currentShape.Pt2.X, currentShape.Pt2.Y));
+                    degEnd = JgMath.CulcConvertRadian2Deglee(JgMath.CulcRadian(cx1, cy1, currentShape.Pt2.X, currentShape.Pt2.Y));
                     AngleCnv(degEnd, out degEnd);
-                    deg1 = Data.JgMath.CulcConvertRadian2Deglee(Data.JgMath.CulcRadian(cx1, cy1, tmpX1, tmpY1));
+                    deg1 = JgMath.CulcConvertRadian2Deglee(JgMath.CulcRadian(cx1, cy1, tmpX1, tmpY1));
                     AngleCnv(deg1, out deg1);
-                    deg2 = Data.JgMath.CulcConvertRadian2Deglee(Data.JgMath.CulcRadian(cx1, cy1, tmpX2, tmpY2));
+                    deg2 = JgMath.CulcConvertRadian2Deglee(JgMath.CulcRadian(cx1, cy1, tmpX2, tmpY2));
                     AngleCnv(deg2, out deg2);
                     // Both crossings must lie within the current arc's sweep before the next arc
                     // is tested.
@@ -343,13 +340,13 @@ namespace fenvovo
                 {
                     IsRet = false;
                     isClockWise_Current = nextShape.GetArcIsClockWise(false);
-                    degStart = Data.JgMath.CulcConvertRadian2Deglee(Data.JgMath.CulcRadian(cx2, cy2, nextShape.Pt1.X, nextShape.Pt1.Y));
+                    degStart = JgMath.CulcConvertRadian2Deglee(JgMath.CulcRadian(cx2, cy2, nextShape.Pt1.X, nextShape.Pt1.Y));
                     AngleCnv(degStart, out degStart);
-                    degEnd = Data.JgMath.CulcConvertRadian2Deglee(Data.JgMath.CulcRadian(cx2, cy2, nextShape.Pt2.X, nextShape.Pt2.Y));
+                    degEnd = JgMath.CulcConvertRadian2Deglee(JgMath.CulcRadian(cx2, cy2, nextShape.Pt2.X, nextShape.Pt2.Y));
                     AngleCnv(degEnd, out degEnd);
-                    deg1 = Data.JgMath.CulcConvertRadian2Deglee(Data.JgMath.CulcRadian(cx2, cy2, tmpX1, tmpY1));
+                    deg1 = JgMath.CulcConvertRadian2Deglee(JgMath.CulcRadian(cx2, cy2, tmpX1, tmpY1));
                     AngleCnv(deg1, out deg1);
-                    deg2 = Data.JgMath.CulcConvertRadian2Deglee(Data.JgMath.CulcRadian(cx2, cy2, tmpX2, tmpY2));
+                    deg2 = JgMath.CulcConvertRadian2Deglee(JgMath.CulcRadian(cx2, cy2, tmpX2, tmpY2));
                     AngleCnv(deg2, out deg2);
                     if (CheckAreaAngle(degStart, degEnd, isClockWise_Current, deg1) && CheckAreaAngle(degStart, degEnd, isClockWise_Current, deg2))
                     {
@@ -399,7 +396,7 @@ namespace fenvovo
             }
             r = arcShape.GetRadius(false);
             System.Boolean isClockWise_Current = arcShape.GetArcIsClockWise(false);
-            IsRet = Data.JgMath.CulcCrossPointLineAndArc(lineShape.Pt1.X, lineShape.Pt1.Y, lineShape.Pt2.X, lineShape.Pt2.Y,
+            IsRet = JgMath.CulcCrossPointLineAndArc(lineShape.Pt1.X, lineShape.Pt1.Y, lineShape.Pt2.X, lineShape.Pt2.Y,
                                                        cx, cy, r, out tmpX1, out tmpY1, out tmpX2, out tmpY2);
             // 変化した交点は現在の形状の範囲内か基準座標より180°以内か
             //→入力された交点でラインパスの始点、終点を判定させるものなので↑の判定条件は除外する
@@ -425,13 +422,13 @@ namespace fenvovo
                 if (currentLineList && nextLineList)
                 {
                     //交点が形状①の判定
-                    degStart = Data.JgMath.CulcConvertRadian2Deglee(Data.JgMath.CulcRadian(cx, cy, arcShape.Pt1.X, arcShape.Pt1.Y));
+                    degStart = JgMath.CulcConvertRadian2Deglee(JgMath.CulcRadian(cx, cy, arcShape.Pt1.X, arcShape.Pt1.Y));
                     AngleCnv(degStart, out degStart);
-                    degEnd = Data.JgMath.CulcConvertRadian2Deglee(Data.JgMath.CulcRadian(cx, cy, arcShape.Pt2.X, arcShape.Pt2.Y));
+                    degEnd = JgMath.CulcConvertRadian2Deglee(JgMath.CulcRadian(cx, cy, arcShape.Pt2.X, arcShape.Pt2.Y));
                     AngleCnv(degEnd, out degEnd);
-                    deg1 = Data.JgMath.CulcConvertRadian2Deglee(Data.JgMath.CulcRadian(cx, cy, tmpX1, tmpY1));
+                    deg1 = JgMath.CulcConvertRadian2Deglee(JgMath.CulcRadian(cx, cy, tmpX1, tmpY1));
                     AngleCnv(deg1, out deg1);
-                    deg2 = Data.JgMath.CulcConvertRadian2Deglee(Data.JgMath.CulcRadian(cx, cy, tmpX2, tmpY2));
+                    deg2 = JgMath.CulcConvertRadian2Deglee(JgMath.CulcRadian(cx, cy, tmpX2, tmpY2));
                     AngleCnv(deg2, out deg2);
                     if (CheckAreaAngle(degStart, degEnd, isClockWise_Current, deg1) && CheckAreaAngle(degStart, degEnd, isClockWise_Current, deg2))
                     {
@@ -489,13 +486,13 @@ namespace fenvovo
             }
             // 時計回りを取得
             isClockWise_Current = currentShape.GetArcIsClockWise(true);
-            degStart = Data.JgMath.CulcConvertRadian2Deglee(Data.JgMath.CulcRadian(cx, cy, currentShape.ToolOffsetPt1.X, currentShape.ToolOffsetPt1.Y));
+            degStart = JgMath.CulcConvertRadian2Deglee(JgMath.CulcRadian(cx, cy, currentShape.ToolOffsetPt1.X, currentShape.ToolOffsetPt1.Y));
             AngleCnv(degStart, out degStart);
-            degEnd = Data.JgMath.CulcConvertRadian2Deglee(Data.JgMath.CulcRadian(cx, cy, currentShape.ToolOffsetPt2.X, currentShape.ToolOffsetPt2.Y));
+            degEnd = JgMath.CulcConvertRadian2Deglee(JgMath.CulcRadian(cx, cy, currentShape.ToolOffsetPt2.X, currentShape.ToolOffsetPt2.Y));
             AngleCnv(degEnd, out degEnd);
-            degStr1 = Data.JgMath.CulcConvertRadian2Deglee(Data.JgMath.CulcRadian(cx, cy, ox1, oy1));
+            degStr1 = JgMath.CulcConvertRadian2Deglee(JgMath.CulcRadian(cx, cy, ox1, oy1));
             AngleCnv(degStr1, out degStr1);
-            degStr2 = Data.JgMath.CulcConvertRadian2Deglee(Data.JgMath.CulcRadian(cx, cy, ox2, oy2));
+            degStr2 = JgMath.CulcConvertRadian2Deglee(JgMath.CulcRadian(cx, cy, ox2, oy2));
             AngleCnv(degStr2, out degStr2);
             // true selects (ox1, oy1) as the crossing nearer the start of the offset arc in its
             // direction of travel.
@@ -568,13 +565,13 @@ namespace fenvovo
             }
             // 時計回りを取得
             isClockWise_arc = arcShape.GetArcIsClockWise(true);
-            degStart = Data.JgMath.CulcConvertRadian2Deglee(Data.JgMath.CulcRadian(cx, cy, arcShape.ToolOffsetPt1.X, arcShape.ToolOffsetPt1.Y));
+            degStart = JgMath.CulcConvertRadian2Deglee(JgMath.CulcRadian(cx, cy, arcShape.ToolOffsetPt1.X, arcShape.ToolOffsetPt1.Y));
             AngleCnv(degStart, out degStart);
-            degEnd = Data.JgMath.CulcConvertRadian2Deglee(Data.JgMath.CulcRadian(cx, cy, arcShape.ToolOffsetPt2.X, arcShape.ToolOffsetPt2.Y));
+            degEnd = JgMath.CulcConvertRadian2Deglee(JgMath.CulcRadian(cx, cy, arcShape.ToolOffsetPt2.X, arcShape.ToolOffsetPt2.Y));
             AngleCnv(degEnd, out degEnd);
-            degStr1 = Data.JgMath.CulcConvertRadian2Deglee(Data.JgMath.CulcRadian(cx, cy, ox1, oy1));
+            degStr1 = JgMath.CulcConvertRadian2Deglee(JgMath.CulcRadian(cx, cy, ox1, oy1));
             AngleCnv(degStr1, out degStr1);
-            degStr2 = Data.JgMath.CulcConvertRadian2Deglee(Data.JgMath.CulcRadian(cx, cy, ox2, oy2));
+            degStr2 = JgMath.CulcConvertRadian2Deglee(JgMath.CulcRadian(cx, cy, ox2, oy2));
             AngleCnv(degStr2, out degStr2);
             // The line variant has no start-of-path special case; it only picks between the two
             // candidates.
@@ -810,9 +807,9 @@ namespace fenvovo
             double degStart = 0.0f;
             double degEnd = 0.0f;
 
-            AngleCnv(Data.JgMath.CulcConvertRadian2Deglee(Data.JgMath.CulcRadian(cx, cy, targetshape.ToolOffsetPt1.X,
+            AngleCnv(JgMath.CulcConvertRadian2Deglee(JgMath.CulcRadian(cx, cy, targetshape.ToolOffsetPt1.X,
                                     targetshape.ToolOffsetPt1.Y)), out degStart);
-            AngleCnv(Data.JgMath.CulcConvertRadian2Deglee(Data.JgMath.CulcRadian(cx, cy, targetshape.ToolOffsetPt2.X,
+            AngleCnv(JgMath.CulcConvertRadian2Deglee(JgMath.CulcRadian(cx, cy, targetshape.ToolOffsetPt2.X,
                                         targetshape.ToolOffsetPt2.Y)), out degEnd);
             // Once IsArcPointMove is set it stays set, so a shape once found out of range is
             // always reported as needing its arc point moved.

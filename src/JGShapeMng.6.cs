@@ -1,4 +1,3 @@
-using fenvovo.AppConfig;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using System.Windows;

@@ -8,14 +8,12 @@ using System.IO;
 using System.Collections.Generic;
 using System.Linq;
 using fenvovo.Properties;
-using scaleLib;
 using System.Diagnostics;
 using System.Windows.Controls.Primitives;
 using System.Diagnostics.Eventing.Reader;
 using System.Windows.Forms;
 using MessageBox = System.Windows.MessageBox;
 using Cursors = System.Windows.Input.Cursors;
-using Line = JgMath.Line;
 
 namespace fenvovo
 {

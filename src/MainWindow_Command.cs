@@ -734,22 +734,22 @@ namespace fenvovo
                 }
 
                 // If no radio button is checked, the sort falls back to ToUp.
-                SortDirection direction = SortDirection.ToUp;
+                SortDirection direction = SortDirection.up;
                 if (true == dlg.rb_Up.IsChecked)
                 {
-                    direction = SortDirection.ToUp;
+                    direction = SortDirection.up;
                 }
                 else if (true == dlg.rb_Down.IsChecked)
                 {
-                    direction = SortDirection.ToDown;
+                    direction = SortDirection.down;
                 }
                 else if (true == dlg.rb_Left.IsChecked)
                 {
-                    direction = SortDirection.ToLeft;
+                    direction = SortDirection.left;
                 }
                 else if (true == dlg.rb_Right.IsChecked)
                 {
-                    direction = SortDirection.ToRight;
+                    direction = SortDirection.right;
                 }
 
                 // The project is marked edited only when the sort changed the order.

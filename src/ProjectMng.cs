@@ -4,10 +4,7 @@ using System.IO;
 using System.Xml;
 using fenvovo.Properties;
 using System.Windows;
-using JrRoboDataModule;
 using System.Linq;
-using fenvovo.SubWindow_Class;
-using AxRDTPElibNET;
 using System.Text;
 
 namespace fenvovo

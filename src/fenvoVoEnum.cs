@@ -29,14 +29,4 @@ namespace fenvovo
 		ellipse,
 		arc,
 	}
-	/// <summary>
-	/// 向き
-	/// </summary>
-	public enum SortDirection
-	{
-		ToUp,		// 上
-		ToDown,		// 下
-		ToLeft,		// 左
-		ToRight,	// 右
-	}
 }
