@@ -12,9 +12,9 @@ namespace fenvovo
         /// Shared editing state read and written from across the app without locking, so access is
         /// expected on the UI thread.
         /// </summary>
-        public static LayerType ActiveLayer = LayerType.TopLayer;
+        public static LayerType ActiveLayer = LayerType.main;
 
-        public static EditMode ActiveEditMode = EditMode.SelectMode;
+        public static EditMode ActiveEditMode = EditMode.edit;
 
         public static Boolean IsPointChanging = false;
         public static Boolean IsDesignatePointSetting = false;

@@ -230,7 +230,7 @@ namespace fenvovo
         }
     }
 
-    public class CoverClass1
+    public class CulcFillet
     {
         /// <summary>
         /// カバー3番の内接円の中心と接点、交点値(メインツール径補正軌跡を取得する場合に使用)

@@ -910,8 +910,8 @@ namespace fenvovo
     /// </summary>
     private void EnableShapeForMake()
     {
-      // Chooses the tool for the current edit mode. Circle modes share one tool, and centre and
-      // import modes use the point tool.
+      // Chooses the tool for the current edit mode. Circle modes share one tool, and designating
+      // points (changePoints) uses the point tool.
       switch (AppSettings.ActiveEditMode)
       {
         case EditMode.point:
@@ -921,16 +921,13 @@ namespace fenvovo
           jgDotShape = jgDotLine;
           break;
         case EditMode.ellipse:
-        case EditMode.ellipseQuadrature:
+        case EditMode.ellipse2:
           jgDotShape = jgDotEllipse;
           break;
         case EditMode.arc:
           jgDotShape = jgDotArc;
           break;
-        case EditMode.center:
-          jgDotShape = jgDotPoint;
-          break;
-        case EditMode.import:
+        case EditMode.changePoints:
           jgDotShape = jgDotPoint;
           break;
         default:
@@ -942,7 +939,7 @@ namespace fenvovo
       {
         // The tool is cleared and hidden when chosen, so a half-drawn shape from another mode does
         // not remain.
-        jgDotShape.ResetShape(0, 0);
+        jgDotShape.ResetShape(0, 0, true);
         jgDotShape.ShowPaths(false);
       }
     }
@@ -950,7 +947,7 @@ namespace fenvovo
     {
       if (jgDotShape != null)
       {
-        jgDotShape.ResetShape(0, 0);
+        jgDotShape.ResetShape(0, 0, true);
         jgDotShape.ShowPaths(false);
       }
       // Cleared after the reset, so no tool stays active outside drawing modes.

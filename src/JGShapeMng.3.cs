@@ -196,7 +196,7 @@ namespace fenvovo
                     }
                     break;
                 case ShapeOffsetType.arc:
-                    temp = shape.GetArcCenterPoint(out tmpRetX, out tmpRetY);
+                    temp = shape.GetArcCenterPoint(ref tmpRetX, ref tmpRetY);
                     if (temp) //中心点あり
                     {
                         offsetdist = JgMath.CulcDist(tmpRetX, tmpRetY, shape.Pt1.X, shape.Pt1.Y, true);
@@ -263,7 +263,7 @@ namespace fenvovo
             {
                 case ShapeOffsetType.line: //直線
                     {
-                        temp = JgMath.CulcOffsetPointLine(shape.Pt1.X, shape.Pt1.Y, shape.Pt2.X, shape.Pt2.Y, shape.OffsetDir, ProjectMng.ToolSize / 2, out retX, out retY, out retX2, out retY2);
+                        temp = JgMath.CulcOffsetPointLine(shape.Pt1.X, shape.Pt1.Y, shape.Pt2.X, shape.Pt2.Y, shape.OffsetDir, ProjectMng.ToolSize / 2, ref retX, ref retY, ref retX2, ref retY2);
                         shape.ToolOffsetPt1.X = retX;
                         shape.ToolOffsetPt1.Y = retY;
                         shape.ToolOffsetPt2.X = retX2;
@@ -286,14 +286,14 @@ namespace fenvovo
                                 {
                                     // Pt3 is offset along the segment Pt3-Pt2, and its offset
                                     // start point is used.
-                                    temp = JgMath.CulcOffsetPointLine(shape.Pt3.X, shape.Pt3.Y, shape.Pt2.X, shape.Pt2.Y, shape.OffsetDir, ProjectMng.ToolSize / 2, out retX, out retY, out retX2, out retY2);
+                                    temp = JgMath.CulcOffsetPointLine(shape.Pt3.X, shape.Pt3.Y, shape.Pt2.X, shape.Pt2.Y, shape.OffsetDir, ProjectMng.ToolSize / 2, ref retX, ref retY, ref retX2, ref retY2);
                                     shape.ToolOffsetPt3.X = retX;
                                     shape.ToolOffsetPt3.Y = retY;
                                 }
                             }
                             else //終点を指定
                             {
-                                temp = JgMath.CulcOffsetPointLine(shape.Pt1.X, shape.Pt1.Y, shape.Pt3.X, shape.Pt3.Y, shape.OffsetDir, ProjectMng.ToolSize / 2, out retX, out retY, out retX2, out retY2);
+                                temp = JgMath.CulcOffsetPointLine(shape.Pt1.X, shape.Pt1.Y, shape.Pt3.X, shape.Pt3.Y, shape.OffsetDir, ProjectMng.ToolSize / 2, ref retX, ref retY, ref retX2, ref retY2);
                                 //retX2/Y2にPT3のツールオフセット点が入る。
                                 shape.ToolOffsetPt3.X = retX2;
                                 shape.ToolOffsetPt3.Y = retY2;
@@ -317,8 +317,8 @@ namespace fenvovo
                         shape.ToolOffsetPt3.Y = shape.Pt3.Y;
                         break;
                     }
-                    JgMath.CulcOffsetPointEllipse(shape.Pt1.X, shape.Pt1.Y, shape.Pt3.X, shape.Pt3.Y, shape.OffsetDir, ProjectMng.ToolSize / 2, out retX, out retY);
-                    JgMath.CulcOffsetPointEllipse(shape.Pt2.X, shape.Pt2.Y, shape.Pt3.X, shape.Pt3.Y, shape.OffsetDir, ProjectMng.ToolSize / 2, out retX2, out retY2);
+                    JgMath.CulcOffsetPointEllipse(shape.Pt1.X, shape.Pt1.Y, shape.Pt3.X, shape.Pt3.Y, shape.OffsetDir, ProjectMng.ToolSize / 2, ref retX, ref retY);
+                    JgMath.CulcOffsetPointEllipse(shape.Pt2.X, shape.Pt2.Y, shape.Pt3.X, shape.Pt3.Y, shape.OffsetDir, ProjectMng.ToolSize / 2, ref retX2, ref retY2);
                     shape.ToolOffsetPt1.X = retX;
                     shape.ToolOffsetPt1.Y = retY;
                     shape.ToolOffsetPt2.X = retX2;
@@ -328,10 +328,9 @@ namespace fenvovo
                     break;
                 case ShapeOffsetType.arc: //3点円弧
                     double retABCRadius = 0;
-                    double retOffsetRadius = 0;
                     JgMath.ptlinepos tempPos = JgMath.ptlinepos.invalid;
                     double retABCX = 0, retABCY = 0;
-                    temp = JgMath.CenterFrom3pt(shape.Pt1.X, shape.Pt1.Y, shape.Pt2.X, shape.Pt2.Y, shape.Pt3.X, shape.Pt3.Y, out retABCX, out retABCY);
+                    temp = JgMath.CenterFrom3pt(shape.Pt1.X, shape.Pt1.Y, shape.Pt2.X, shape.Pt2.Y, shape.Pt3.X, shape.Pt3.Y, ref retABCX, ref retABCY);
                     if (temp)
                     {
                         retABCRadius = JgMath.CulcDist(retABCX, retABCY, shape.Pt1.X, shape.Pt1.Y, false);
@@ -351,7 +350,7 @@ namespace fenvovo
                         break;
                     }
                     temp = JgMath.CulcOffsetPointArc(shape.Pt1.X, shape.Pt1.Y, shape.Pt2.X, shape.Pt2.Y, shape.Pt3.X, shape.Pt3.Y, shape.OffsetDir, ProjectMng.ToolSize / 2,
-                      out retX, out retY, out retX2, out retY2, out retOffsetRadius, out retX3, out retY3);
+                      ref retX, ref retY, ref retX2, ref retY2, ref retX3, ref retY3);
                     // When the arc offset fails, the ToolOffset points keep their previous values.
                     if (temp)
                     {
@@ -415,7 +414,7 @@ namespace fenvovo
             temp = JgMath.CulcCrossPoint(currentShape.ToolOffsetPt1.X, currentShape.ToolOffsetPt1.Y,
               currentShape.ToolOffsetPt2.X, currentShape.ToolOffsetPt2.Y, nextShape.ToolOffsetPt1.X,
               nextShape.ToolOffsetPt1.Y, nextShape.ToolOffsetPt2.X, nextShape.ToolOffsetPt2.Y,
-              out retX, out retY);
+              ref retX, ref retY);
             // When the offset lines cross, the current end and the next start move to the
             // crossing. Otherwise a linking line is inserted.
             if (temp == true)
@@ -484,13 +483,13 @@ namespace fenvovo
 
             // Arc-to-arc joining needs both offset centres. If either arc has degenerated to a
             // point, nothing is joined.
-            if (!currentShape.GetArcCenterPoint(out cx, out cy, true))
+            if (!currentShape.GetArcCenterPoint(ref cx, ref cy, true))
             {
                 //点
                 DebugMng.DPRINTF("err CurrentShape is Point");
                 return;
             }
-            if (!nextShape.GetArcCenterPoint(out cx2, out cy2, true))
+            if (!nextShape.GetArcCenterPoint(ref cx2, ref cy2, true))
             {
                 //点
                 DebugMng.DPRINTF("err nextShape is Point");
@@ -501,7 +500,7 @@ namespace fenvovo
             currentShape.GetArcIsClockWise(true); //回転方向
 
             temp = JgMath.CulcCrossPointArcAndArc(cx, cy, cx2, cy2, radius, radius2,
-              out retdCX, out retdCY1, out retdCX2, out retdCY2);
+              ref retdCX, ref retdCY1, ref retdCX2, ref retdCY2);
             if (temp == true) //交点がある
             {
                 Point retdCPoint = default(Point);
@@ -593,9 +592,9 @@ namespace fenvovo
             double currentRadian = JgMath.CulcConvertRadian2Deglee(JgMath.CulcRadian(cx, cy, x, y));
             double retIntersectionRadian = JgMath.CulcConvertRadian2Deglee(JgMath.CulcRadian(cx, cy, ox1, oy1));
             double retIntersectionRadian2 = JgMath.CulcConvertRadian2Deglee(JgMath.CulcRadian(cx, cy, ox2, oy2));
-            AngleCnv(currentRadian, ref currentRadian);
-            AngleCnv(retIntersectionRadian, ref retIntersectionRadian);
-            AngleCnv(retIntersectionRadian2, ref retIntersectionRadian2);
+            AngleCnv(currentRadian, out currentRadian);
+            AngleCnv(retIntersectionRadian, out retIntersectionRadian);
+            AngleCnv(retIntersectionRadian2, out retIntersectionRadian2);
             // A difference above 180 is measured the other way round the circle, so the gap is
             // never more than 180.
             if (Math.Abs(retIntersectionRadian - currentRadian) > 180)
@@ -645,7 +644,7 @@ namespace fenvovo
                 arcShape = nextShape;
             }
 
-            if (!arcShape.GetArcCenterPoint(out cx, out cy, true))
+            if (!arcShape.GetArcCenterPoint(ref cx, ref cy, true))
             {
                 DebugMng.DPRINTF("err arcShape is Point");
                 //点
@@ -654,7 +653,7 @@ namespace fenvovo
             radius = arcShape.GetRadius(true);
 
             temp = JgMath.CulcCrossPointLineAndArc(workLineShape.ToolOffsetPt1.X, workLineShape.ToolOffsetPt1.Y,
-              workLineShape.ToolOffsetPt2.X, workLineShape.ToolOffsetPt2.Y, cx, cy, radius, out retdCX, out retdCY1, out retdCX2, out retdCY2);
+              workLineShape.ToolOffsetPt2.X, workLineShape.ToolOffsetPt2.Y, cx, cy, radius, ref retdCX, ref retdCY1, ref retdCX2, ref retdCY2);
 
             if (temp == true)
             {
@@ -668,7 +667,7 @@ namespace fenvovo
                             DebugMng.DPRINTF("Call ToolOffsetSpecialArcAndLine");
                             temp = JgMath.CulcCrossPointLineAndArc(workLineShape.ToolOffsetPt1.X, workLineShape.ToolOffsetPt1.Y,
                               workLineShape.ToolOffsetPt2.X, workLineShape.ToolOffsetPt2.Y,
-                              cx, cy, radius, out retdCX, out retdCY1, out retdCX2, out retdCY2);
+                              cx, cy, radius, ref retdCX, ref retdCY1, ref retdCX2, ref retdCY2);
                             retdPoint = ToolOffsetSpecialArcAndLine(arcShape, workLineShape, retdCX, retdCY1, retdCX2, retdCY2, IsStart);
                         }
                         else

@@ -296,7 +296,7 @@ namespace fenvovo
             r2 = nextShape.GetRadius(false);
             System.Boolean isClockWise_Current = currentShape.GetArcIsClockWise(false);
             // Two circles give up to two crossing points; a false result means they do not cross.
-            IsRet = JgMath.CulcCrossPointArcAndArc(cx1, cy1, cx2, cy2, r1, r2, out tmpX1, out tmpY1, out tmpX2, out tmpY2);
+            IsRet = JgMath.CulcCrossPointArcAndArc(cx1, cy1, cx2, cy2, r1, r2, ref tmpX1, ref tmpY1, ref tmpX2, ref tmpY2);
 
             // 変化した交点は現在の形状の範囲内か基準座標より180°以内か
             //→入力された交点でドリルパスの始点、終点を判定させるものなので↑の判定条件は除外する
@@ -397,7 +397,7 @@ namespace fenvovo
             r = arcShape.GetRadius(false);
             System.Boolean isClockWise_Current = arcShape.GetArcIsClockWise(false);
             IsRet = JgMath.CulcCrossPointLineAndArc(lineShape.Pt1.X, lineShape.Pt1.Y, lineShape.Pt2.X, lineShape.Pt2.Y,
-                                                       cx, cy, r, out tmpX1, out tmpY1, out tmpX2, out tmpY2);
+                                                       cx, cy, r, ref tmpX1, ref tmpY1, ref tmpX2, ref tmpY2);
             // 変化した交点は現在の形状の範囲内か基準座標より180°以内か
             //→入力された交点でラインパスの始点、終点を判定させるものなので↑の判定条件は除外する
             //→ラインパスの始点、終点が入力した交点座標と現状の形状の交点座標と一致しているか否かを判定するのみ

@@ -168,15 +168,15 @@ namespace fenvovo
 								// checked here.
 								switch (retshape.ShapeOffsetType)
 								{
-									case ShapeOffsetType.LINE_TO_LINE:
+									case ShapeOffsetType.line:
 										switch (findshape.ShapeOffsetType)
 										{
-											case ShapeOffsetType.LINE_TO_LINE:
+											case ShapeOffsetType.line:
 												DebugMng.DPRINTF(" [pathgrp line-line]");
 												fRet = WarningOffsetLineAndLinePathGrp(retshape, findshape);
 												if (fRet) return true;
 												break;
-											case ShapeOffsetType.LINE_TO_ARC:
+											case ShapeOffsetType.arc:
 												DebugMng.DPRINTF(" [pathgrp line-arc]");
 												fRet = WarningOffsetLineAndArcPathGrp(retshape, findshape);
 												if (fRet) return true;
@@ -185,15 +185,15 @@ namespace fenvovo
 												break;
 										}
 										break;
-									case ShapeOffsetType.LINE_TO_ARC:
+									case ShapeOffsetType.arc:
 										switch (findshape.ShapeOffsetType)
 										{
-											case ShapeOffsetType.LINE_TO_LINE:
+											case ShapeOffsetType.line:
 												DebugMng.DPRINTF(" [pathgrp arc-line]");
 												fRet = WarningOffsetArcAndLinePathGrp(retshape, findshape);
 												if (fRet) return true;
 												break;
-											case ShapeOffsetType.LINE_TO_ARC:
+											case ShapeOffsetType.arc:
 												DebugMng.DPRINTF(" [pathgrp arc-arc]");
 												fRet = WarningOffsetArcAndArcPathGrp(retshape, findshape);
 												if (fRet) return true;
@@ -242,10 +242,10 @@ namespace fenvovo
 
 							switch (retshape.ShapeOffsetType)
 							{
-								case ShapeOffsetType.LINE_TO_LINE:
+								case ShapeOffsetType.line:
 									switch (chkpathshape.ShapeOffsetType)
 									{
-										case ShapeOffsetType.LINE_TO_LINE:
+										case ShapeOffsetType.line:
 											// IsToolOffset chooses which coordinates are compared:
 											// the target's offset path for a tool-offset shape, or
 											// its drawn geometry for a shape from another group.
@@ -262,7 +262,7 @@ namespace fenvovo
 												if (fRet) return true;
 											}
 											break;
-										case ShapeOffsetType.LINE_TO_ARC:
+										case ShapeOffsetType.arc:
 											if (chkpathshape.IsToolOffset)
 											{
 												DebugMng.DPRINTF(" [pathgrp line-arc]");
@@ -278,7 +278,7 @@ namespace fenvovo
 											break;
 										// Ellipse targets always use the other-group check,
 										// whatever their IsToolOffset value is.
-										case ShapeOffsetType.ELLIPSE:
+										case ShapeOffsetType.ellipse:
 											DebugMng.DPRINTF(" [othergrp line-ellipse]");
 											fRet = WarningOffsetLineAndellipseOtherGrp(retshape, chkpathshape);
 											if (fRet) return true;
@@ -287,10 +287,10 @@ namespace fenvovo
 											break;
 									}
 									break;
-								case ShapeOffsetType.LINE_TO_ARC:
+								case ShapeOffsetType.arc:
 									switch (chkpathshape.ShapeOffsetType)
 									{
-										case ShapeOffsetType.LINE_TO_LINE:
+										case ShapeOffsetType.line:
 											if (chkpathshape.IsToolOffset)
 											{
 												DebugMng.DPRINTF(" [pathgrp arc-line]");
@@ -304,7 +304,7 @@ namespace fenvovo
 												if (fRet) return true;
 											}
 											break;
-										case ShapeOffsetType.LINE_TO_ARC:
+										case ShapeOffsetType.arc:
 											if (chkpathshape.IsToolOffset)
 											{
 												DebugMng.DPRINTF(" [pathgrp arc-arc]");
@@ -318,7 +318,7 @@ namespace fenvovo
 												if (fRet) return true;
 											}
 											break;
-										case ShapeOffsetType.ELLIPSE:
+										case ShapeOffsetType.ellipse:
 											DebugMng.DPRINTF(" [othergrp arc-ellipse]");
 											fRet = WarningOffsetArcAndellipseOtherGrp(retshape, chkpathshape);
 											if (fRet) return true;
@@ -327,20 +327,20 @@ namespace fenvovo
 											break;
 									}
 									break;
-								case ShapeOffsetType.ELLIPSE:
+								case ShapeOffsetType.ellipse:
 									switch (chkpathshape.ShapeOffsetType)
 									{
-										case ShapeOffsetType.LINE_TO_LINE:
+										case ShapeOffsetType.line:
 											DebugMng.DPRINTF(" [othergrp ellipse-line]");
 											fRet = WarningOffsetllipseAndLineOtherGrp(retshape, chkpathshape);
 											if (fRet) return true;
 											break;
-										case ShapeOffsetType.LINE_TO_ARC:
+										case ShapeOffsetType.arc:
 											DebugMng.DPRINTF(" [othergrp ellipse-arc]");
 											fRet = WarningOffsetllipseAndArcOtherGrp(retshape, chkpathshape);
 											if (fRet) return true;
 											break;
-										case ShapeOffsetType.ELLIPSE:
+										case ShapeOffsetType.ellipse:
 											DebugMng.DPRINTF(" [othergrp ellipse-ellipse]");
 											fRet = WarningOffsetllipseAndellipseOtherGrp(retshape, chkpathshape);
 											if (fRet) return true;
@@ -440,17 +440,17 @@ namespace fenvovo
 			// an axis-aligned box for RectContainsLine.
 			radian = radian * (-1);
 			// Only the rotated end point is needed because p1 is the pivot and stays where it is.
-			JgMath.CulcRotateCoordinate(radian, p1x, p1y, p2x, p2y, out chkp1x, out chkp1y);
+			JgMath.CulcRotateCoordinate(radian, p1x, p1y, p2x, p2y, ref chkp1x, ref chkp1y);
 			// 左側面
 			fRet = JgMath.CulcOffsetPointLine(p1x, p1y, chkp1x, chkp1y, JgMath.ptlinepos.left, ProjectMng.ToolSize / 2, 
-										out fLeftdps_p1x, out fLeftdps_p1y, out fLeftdps_p2x, out fLeftdps_p2y);
+										ref fLeftdps_p1x, ref fLeftdps_p1y, ref fLeftdps_p2x, ref fLeftdps_p2y);
 			// 右側面
 			fRet = JgMath.CulcOffsetPointLine(p1x, p1y, chkp1x, chkp1y, JgMath.ptlinepos.right, ProjectMng.ToolSize / 2, 
-										out fRightdps_p1x, out fRightdps_p1y, out fRightdps_p2x, out fRightdps_p2y);
+										ref fRightdps_p1x, ref fRightdps_p1y, ref fRightdps_p2x, ref fRightdps_p2y);
 
 			// 始点側の左右を結ぶ線をオフセット
 			fRet = JgMath.CulcOffsetPointLine(fLeftdps_p1x, fLeftdps_p1y, fRightdps_p1x, fRightdps_p1y, JgMath.ptlinepos.right, ProjectMng.ToolSize / 2, 
-										out chkJudge_p1x, out chkJudge_p1y, out chkJudge_p2x, out chkJudge_p2y);
+										ref chkJudge_p1x, ref chkJudge_p1y, ref chkJudge_p2x, ref chkJudge_p2y);
 			// The left and right corner variables are overwritten here with the extended corners,
 			// so from this point they no longer hold the plain side offsets.
 			fLeftdps_p1x = chkJudge_p1x;
@@ -459,15 +459,15 @@ namespace fenvovo
 			fRightdps_p1y = chkJudge_p2y;
 			// 終点側の左右を結ぶ線をオフセット
 			fRet = JgMath.CulcOffsetPointLine(fLeftdps_p2x, fLeftdps_p2y, fRightdps_p2x, fRightdps_p2y, JgMath.ptlinepos.left, ProjectMng.ToolSize / 2, 
-										out chkJudge_p1x, out chkJudge_p1y, out chkJudge_p2x, out chkJudge_p2y);
+										ref chkJudge_p1x, ref chkJudge_p1y, ref chkJudge_p2x, ref chkJudge_p2y);
 			fLeftdps_p2x = chkJudge_p1x;
 			fLeftdps_p2y = chkJudge_p1y;
 			fRightdps_p2x = chkJudge_p2x;
 			fRightdps_p2y = chkJudge_p2y;
 
 			// 検査対象図形を同じ角度で回転させる
-			JgMath.CulcRotateCoordinate(radian, p1x, p1y, targetshape.Pt1.X, targetshape.Pt1.Y, out chkOffdps_p1x, out chkOffdps_p1y);
-			JgMath.CulcRotateCoordinate(radian, p1x, p1y, targetshape.Pt2.X, targetshape.Pt2.Y, out chkOffdps_p2x, out chkOffdps_p2y);
+			JgMath.CulcRotateCoordinate(radian, p1x, p1y, targetshape.Pt1.X, targetshape.Pt1.Y, ref chkOffdps_p1x, ref chkOffdps_p1y);
+			JgMath.CulcRotateCoordinate(radian, p1x, p1y, targetshape.Pt2.X, targetshape.Pt2.Y, ref chkOffdps_p2x, ref chkOffdps_p2y);
 
 			// Only two opposite corners are passed, which works because after rotation the box has
 			// its sides parallel to the axes.
@@ -508,12 +508,12 @@ namespace fenvovo
 			// The two side lines of the line's offset path, one tool radius to each side, are
 			// built before the arc is known to be close enough to matter.
 			fRet = JgMath.CulcOffsetPointLine(chkshape.ToolOffsetPt1.X, chkshape.ToolOffsetPt1.Y, chkshape.ToolOffsetPt2.X, chkshape.ToolOffsetPt2.Y, JgMath.ptlinepos.left, ProjectMng.ToolSize / 2,
-							out l_left_p1x, out l_left_p1y, out l_left_p2x, out l_left_p2y);
+							ref l_left_p1x, ref l_left_p1y, ref l_left_p2x, ref l_left_p2y);
 			fRet = JgMath.CulcOffsetPointLine(chkshape.ToolOffsetPt1.X, chkshape.ToolOffsetPt1.Y, chkshape.ToolOffsetPt2.X, chkshape.ToolOffsetPt2.Y, JgMath.ptlinepos.right, ProjectMng.ToolSize / 2,
-							out l_right_p1x, out l_right_p1y, out l_right_p2x, out l_right_p2y);
+							ref l_right_p1x, ref l_right_p1y, ref l_right_p2x, ref l_right_p2y);
 			// Centre and radius come from the arc's three offset points; a collinear triple would
 			// leave no single centre, and the return value is not checked.
-			fRet = JgMath.CenterFrom3pt(targetshape.ToolOffsetPt1.X, targetshape.ToolOffsetPt1.Y, targetshape.ToolOffsetPt2.X, targetshape.ToolOffsetPt2.Y, targetshape.ToolOffsetPt3.X, targetshape.ToolOffsetPt3.Y, out cntx, out cnty);
+			fRet = JgMath.CenterFrom3pt(targetshape.ToolOffsetPt1.X, targetshape.ToolOffsetPt1.Y, targetshape.ToolOffsetPt2.X, targetshape.ToolOffsetPt2.Y, targetshape.ToolOffsetPt3.X, targetshape.ToolOffsetPt3.Y, ref cntx, ref cnty);
 			arcr = JgMath.CulcDist(cntx, cnty, targetshape.ToolOffsetPt1.X, targetshape.ToolOffsetPt1.Y, true);
 
 			// 直線に対して左右にある円弧のオフセットの最大値が以下の方程式に含まれているか？
@@ -522,13 +522,13 @@ namespace fenvovo
 			{
 				// ここまで来るということは微妙円弧あり
 				fRet = JgMath.CulcOffsetPointLine(l_left_p1x, l_left_p1y, l_right_p1x, l_right_p1y, JgMath.ptlinepos.right, ProjectMng.ToolSize / 2,
-								out l_p1x, out l_p1y, out l_p2x, out l_p2y);
+								ref l_p1x, ref l_p1y, ref l_p2x, ref l_p2y);
 				l_left_p1x = l_p1x;
 				l_left_p1y = l_p1y;
 				l_right_p1x = l_p2x;
 				l_right_p1y = l_p2y;
 				fRet = JgMath.CulcOffsetPointLine(l_left_p2x, l_left_p2y, l_right_p2x, l_right_p2y, JgMath.ptlinepos.left, ProjectMng.ToolSize / 2,
-								out l_p1x, out l_p1y, out l_p2x, out l_p2y);
+								ref l_p1x, ref l_p1y, ref l_p2x, ref l_p2y);
 				l_left_p2x = l_p1x;
 				l_left_p2y = l_p1y;
 				l_right_p2x = l_p2x;
@@ -573,11 +573,11 @@ namespace fenvovo
 			double l_p2y = 0.0f;
 
 			fRet = JgMath.CulcOffsetPointLine(chkshape.ToolOffsetPt1.X, chkshape.ToolOffsetPt1.Y, chkshape.ToolOffsetPt2.X, chkshape.ToolOffsetPt2.Y, JgMath.ptlinepos.left, ProjectMng.ToolSize / 2,
-							out chkarc_left_p1x, out chkarc_left_p1y, out chkarc_left_p2x, out chkarc_left_p2y);
+							ref chkarc_left_p1x, ref chkarc_left_p1y, ref chkarc_left_p2x, ref chkarc_left_p2y);
 			fRet = JgMath.CulcOffsetPointLine(chkshape.ToolOffsetPt1.X, chkshape.ToolOffsetPt1.Y, chkshape.ToolOffsetPt2.X, chkshape.ToolOffsetPt2.Y, JgMath.ptlinepos.right, ProjectMng.ToolSize / 2,
-							out chkarc_right_p1x, out chkarc_right_p1y, out chkarc_right_p2x, out chkarc_right_p2y);
+							ref chkarc_right_p1x, ref chkarc_right_p1y, ref chkarc_right_p2x, ref chkarc_right_p2y);
 			// 着眼円弧から中心座標を割り出します。
-			fRet = JgMath.CenterFrom3pt(targetshape.Pt1.X, targetshape.Pt1.Y, targetshape.Pt2.X, targetshape.Pt2.Y, targetshape.Pt3.X, targetshape.Pt3.Y, out cntx, out cnty);
+			fRet = JgMath.CenterFrom3pt(targetshape.Pt1.X, targetshape.Pt1.Y, targetshape.Pt2.X, targetshape.Pt2.Y, targetshape.Pt3.X, targetshape.Pt3.Y, ref cntx, ref cnty);
 			chkr = JgMath.CulcDist(cntx, cnty, targetshape.Pt1.X, targetshape.Pt1.Y, true);
 
 			// 検査対象図形のオフセット図形で左右の最大値が、以下の方程式にあれば着眼図形は微妙円弧あり。
@@ -592,13 +592,13 @@ namespace fenvovo
 				l_p2x = 0.0f;
 				l_p2y = 0.0f;
 				fRet = JgMath.CulcOffsetPointLine(chkarc_left_p1x, chkarc_left_p1y, chkarc_right_p1x, chkarc_right_p1y, JgMath.ptlinepos.right, ProjectMng.ToolSize / 2,
-								out l_p1x, out l_p1y, out l_p2x, out l_p2y);
+								ref l_p1x, ref l_p1y, ref l_p2x, ref l_p2y);
 				chkarc_left_p1x = l_p1x;
 				chkarc_left_p1y = l_p1y;
 				chkarc_right_p1x = l_p2x;
 				chkarc_right_p1y = l_p2y;
 				fRet = JgMath.CulcOffsetPointLine(chkarc_left_p2x, chkarc_left_p2y, chkarc_right_p2x, chkarc_right_p2y, JgMath.ptlinepos.left, ProjectMng.ToolSize / 2,
-								out l_p1x, out l_p1y, out l_p2x, out l_p2y);
+								ref l_p1x, ref l_p1y, ref l_p2x, ref l_p2y);
 				chkarc_left_p2x = l_p1x;
 				chkarc_left_p2y = l_p1y;
 				chkarc_right_p2x = l_p2x;
@@ -629,30 +629,30 @@ namespace fenvovo
 				// XY原点まで線を回転させる
 				double radian = JgMath.CulcRadian(p1x, p1y, p2x, p2y);
 				radian = radian * (-1);
-				JgMath.CulcRotateCoordinate(radian, p1x, p1y, p2x, p2y, out chkp1x, out chkp1y);
+				JgMath.CulcRotateCoordinate(radian, p1x, p1y, p2x, p2y, ref chkp1x, ref chkp1y);
 				// 左側面
 				fRet = JgMath.CulcOffsetPointLine(p1x, p1y, chkp1x, chkp1y, JgMath.ptlinepos.left, ProjectMng.ToolSize / 2,
-											out chkarc_left_p1x, out chkarc_left_p1y, out chkarc_left_p2x, out chkarc_left_p2y);
+											ref chkarc_left_p1x, ref chkarc_left_p1y, ref chkarc_left_p2x, ref chkarc_left_p2y);
 				// 右側面
 				fRet = JgMath.CulcOffsetPointLine(p1x, p1y, chkp1x, chkp1y, JgMath.ptlinepos.right, ProjectMng.ToolSize / 2,
-											out chkarc_right_p1x, out chkarc_right_p1y, out chkarc_right_p2x, out chkarc_right_p2y);
+											ref chkarc_right_p1x, ref chkarc_right_p1y, ref chkarc_right_p2x, ref chkarc_right_p2y);
 				//check用検査対象図形のオフセット(A)
 				fRet = JgMath.CulcOffsetPointLine(chkarc_left_p1x, chkarc_left_p1y, chkarc_right_p1x, chkarc_right_p1y, JgMath.ptlinepos.right, ProjectMng.ToolSize / 2,
-											out l_p1x, out l_p1y, out l_p2x, out l_p2y);
+											ref l_p1x, ref l_p1y, ref l_p2x, ref l_p2y);
 				chkarc_left_p1x = l_p1x;
 				chkarc_left_p1y = l_p1y;
 				chkarc_right_p1x = l_p2x;
 				chkarc_right_p1y = l_p2y;
 				fRet = JgMath.CulcOffsetPointLine(chkarc_left_p2x, chkarc_left_p2y, chkarc_right_p2x, chkarc_right_p2y, JgMath.ptlinepos.left, ProjectMng.ToolSize / 2,
-											out l_p1x, out l_p1y, out l_p2x, out l_p2y);
+											ref l_p1x, ref l_p1y, ref l_p2x, ref l_p2y);
 				chkarc_left_p2x = l_p1x;
 				chkarc_left_p2y = l_p1y;
 				chkarc_right_p2x = l_p2x;
 				chkarc_right_p2y = l_p2y;
 
 				// 着眼図形を同じ角度で回転させる
-				JgMath.CulcRotateCoordinate(radian, p1x, p1y, targetshape.Pt1.X, targetshape.Pt1.Y, out line_p1x, out line_p1y);
-				JgMath.CulcRotateCoordinate(radian, p1x, p1y, targetshape.Pt2.X, targetshape.Pt2.Y, out line_p2x, out line_p2y);
+				JgMath.CulcRotateCoordinate(radian, p1x, p1y, targetshape.Pt1.X, targetshape.Pt1.Y, ref line_p1x, ref line_p1y);
+				JgMath.CulcRotateCoordinate(radian, p1x, p1y, targetshape.Pt2.X, targetshape.Pt2.Y, ref line_p2x, ref line_p2y);
 
 				// 範囲に含まれていれば描画V or 箇所
 				if (true == JgMath.RectContainsLine(chkarc_left_p1x, chkarc_left_p1y, chkarc_right_p2x, chkarc_right_p2y, line_p1x, line_p1y, line_p2x, line_p2y))
@@ -699,12 +699,12 @@ namespace fenvovo
 
 			// The centre is taken from the arc's offset path; both side arcs share it, and their
 			// radii are the distances from this centre.
-			fRet = JgMath.CenterFrom3pt(chkshape.ToolOffsetPt1.X, chkshape.ToolOffsetPt1.Y, chkshape.ToolOffsetPt2.X, chkshape.ToolOffsetPt2.Y, chkshape.ToolOffsetPt3.X, chkshape.ToolOffsetPt3.Y, out cntx, out cnty);
+			fRet = JgMath.CenterFrom3pt(chkshape.ToolOffsetPt1.X, chkshape.ToolOffsetPt1.Y, chkshape.ToolOffsetPt2.X, chkshape.ToolOffsetPt2.Y, chkshape.ToolOffsetPt3.X, chkshape.ToolOffsetPt3.Y, ref cntx, ref cnty);
 			fRet = JgMath.CulcOffsetPointArc(chkshape.ToolOffsetPt1.X, chkshape.ToolOffsetPt1.Y, chkshape.ToolOffsetPt2.X, chkshape.ToolOffsetPt2.Y, chkshape.ToolOffsetPt3.X, chkshape.ToolOffsetPt3.Y, JgMath.ptlinepos.left, ProjectMng.ToolSize / 2,
-									out l_left_p1x, out l_left_p1y, out l_left_p2x, out l_left_p2y, out l_left_p3x, out l_left_p3y
+									ref l_left_p1x, ref l_left_p1y, ref l_left_p2x, ref l_left_p2y, ref l_left_p3x, ref l_left_p3y
 										);
 			fRet = JgMath.CulcOffsetPointArc(chkshape.ToolOffsetPt1.X, chkshape.ToolOffsetPt1.Y, chkshape.ToolOffsetPt2.X, chkshape.ToolOffsetPt2.Y, chkshape.ToolOffsetPt3.X, chkshape.ToolOffsetPt3.Y, JgMath.ptlinepos.right, ProjectMng.ToolSize / 2,
-									out l_right_p1x, out l_right_p1y, out l_right_p2x, out l_right_p2y, out l_right_p3x, out l_right_p3y
+									ref l_right_p1x, ref l_right_p1y, ref l_right_p2x, ref l_right_p2y, ref l_right_p3x, ref l_right_p3y
 										);
 			arcr = JgMath.CulcDist(cntx, cnty, l_left_p1x, l_left_p1y, true);
 			arcr_right = JgMath.CulcDist(cntx, cnty, l_right_p1x, l_right_p1y, true);
@@ -726,7 +726,7 @@ namespace fenvovo
 			AngleCnv(JgMath.CulcConvertRadian2Deglee(JgMath.CulcRadian(cntx, cnty, l_left_p3x, l_left_p3y)), out fmiddleAngle);
 			fIsClockWise = GetClockWise(fstartAngle, fendAngle, fmiddleAngle);
 			fRet = JgMath.CulcCrossPointLineAndArc(targetshape.ToolOffsetPt1.X, targetshape.ToolOffsetPt1.Y, targetshape.ToolOffsetPt2.X, targetshape.ToolOffsetPt2.Y, cntx, cnty, arcr,
-										out crosp1_x, out crosp1_y, out crosp2_x, out crosp2_y);
+										ref crosp1_x, ref crosp1_y, ref crosp2_x, ref crosp2_y);
 			// The intersections with the full circle still have to lie on the target segment and
 			// inside the arc's angle range; only then do they count.
 			if (fRet)
@@ -756,7 +756,7 @@ namespace fenvovo
 			AngleCnv(JgMath.CulcConvertRadian2Deglee(JgMath.CulcRadian(cntx, cnty, l_right_p2x, l_right_p2y)), out fendAngle);
 			AngleCnv(JgMath.CulcConvertRadian2Deglee(JgMath.CulcRadian(cntx, cnty, l_right_p3x, l_right_p3y)), out fmiddleAngle);
 			fIsClockWise = GetClockWise(fstartAngle, fendAngle, fmiddleAngle);
-			fRet = JgMath.CulcCrossPointLineAndArc(targetshape.ToolOffsetPt1.X, targetshape.ToolOffsetPt1.Y, targetshape.ToolOffsetPt2.X, targetshape.ToolOffsetPt2.Y, cntx, cnty, arcr_right, out crosp1_x, out crosp1_y, out crosp2_x, out crosp2_y);
+			fRet = JgMath.CulcCrossPointLineAndArc(targetshape.ToolOffsetPt1.X, targetshape.ToolOffsetPt1.Y, targetshape.ToolOffsetPt2.X, targetshape.ToolOffsetPt2.Y, cntx, cnty, arcr_right, ref crosp1_x, ref crosp1_y, ref crosp2_x, ref crosp2_y);
 			if (fRet)
 			{
 				// targetshape.ToolOffsetPt1.X, targetshape.ToolOffsetPt1.Y　～　targetshape.ToolOffsetPt2.X, targetshape.ToolOffsetPt2.Y　座標上の点が交点か？

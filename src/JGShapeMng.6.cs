@@ -88,14 +88,14 @@ namespace fenvovo
             }
 
             //オフセットされた円と図面の図形線の交点を算出 1
-            AngleCnv(JgMath.CulcConvertRadian2Deglee(JgMath.CulcRadian(cX, Cy, Sl1Pt1X, Sl1Pt1Y)), ref Sangle);
+            AngleCnv(JgMath.CulcConvertRadian2Deglee(JgMath.CulcRadian(cX, Cy, Sl1Pt1X, Sl1Pt1Y)), out Sangle);
 
             // The start, middle and end angles around the common center give the arc's sweep. The
             // middle angle is needed to tell which of the two possible sweeps between start and
             // end the arc covers.
-            AngleCnv(JgMath.CulcConvertRadian2Deglee(JgMath.CulcRadian(cX, Cy, Lr1X, Lr1Y)), ref Mangle);
+            AngleCnv(JgMath.CulcConvertRadian2Deglee(JgMath.CulcRadian(cX, Cy, Lr1X, Lr1Y)), out Mangle);
 
-            AngleCnv(JgMath.CulcConvertRadian2Deglee(JgMath.CulcRadian(cX, Cy, Sl1Pt2X, Sl1Pt2Y)), ref Eangle);
+            AngleCnv(JgMath.CulcConvertRadian2Deglee(JgMath.CulcRadian(cX, Cy, Sl1Pt2X, Sl1Pt2Y)), out Eangle);
 
             // The direction is derived from all three angles. It must be computed again whenever
             // the angles change, as happens below for the right side.
@@ -139,13 +139,13 @@ namespace fenvovo
             }
 
             // 2
-            AngleCnv(JgMath.CulcConvertRadian2Deglee(JgMath.CulcRadian(cX, Cy, Sl2Pt1X, Sl2Pt1Y)), ref Sangle);
+            AngleCnv(JgMath.CulcConvertRadian2Deglee(JgMath.CulcRadian(cX, Cy, Sl2Pt1X, Sl2Pt1Y)), out Sangle);
 
             // Sangle, Mangle and Eangle are overwritten here with the right offset arc's angles.
             // Code after this point that needs the left arc's angles must recompute them.
-            AngleCnv(JgMath.CulcConvertRadian2Deglee(JgMath.CulcRadian(cX, Cy, Lr2X, Lr2Y)), ref Mangle);
+            AngleCnv(JgMath.CulcConvertRadian2Deglee(JgMath.CulcRadian(cX, Cy, Lr2X, Lr2Y)), out Mangle);
 
-            AngleCnv(JgMath.CulcConvertRadian2Deglee(JgMath.CulcRadian(cX, Cy, Sl2Pt2X, Sl2Pt2Y)), ref Eangle);
+            AngleCnv(JgMath.CulcConvertRadian2Deglee(JgMath.CulcRadian(cX, Cy, Sl2Pt2X, Sl2Pt2Y)), out Eangle);
 
             ClockWise = GetClockWise(Sangle, Mangle, Eangle);
 

@@ -29,8 +29,6 @@ namespace fenvovo
                 bool isTmp = true;
                 switch (shape.ShapeType) {
                     case ShapeType.point:
-                    case ShapeType.plane:
-                    case ShapeType.cycleZ:
                     default:
                         SetCommonRAxisValue(shape, rOffset, isTmp);
                         break;
@@ -336,9 +334,7 @@ namespace fenvovo
 
             switch (shape.ShapeType) {
 
-                case ShapeType.point:
-                case ShapeType.plane:
-                case ShapeType.cycleZ: {
+                case ShapeType.point: {
                         return;
                     }
 

@@ -130,6 +130,10 @@ namespace fenvovo
 
         private JgShape targetShape;
         private bool enableImportAutoConnect;
+        public bool EnableImportAutoConnect
+        {
+            get { return enableImportAutoConnect; }
+        }
 
         public JGShapeMng( CanvasMng canvasMng, RenderMng render )
         {
@@ -825,20 +829,20 @@ namespace fenvovo
             {
                 switch (shape.EditStatus)
                 {
-                    case EditStatus.pt1_created:
-                    case EditStatus.link_pt1:
+                    case EditStatus.edit1:
+                    case EditStatus.move1:
                         snapType = SnapPointType.startpoint;
                         break;
-                    case EditStatus.pt2_created:
-                    case EditStatus.link_pt2:
+                    case EditStatus.edit2:
+                    case EditStatus.move2:
                         snapType = SnapPointType.endpoint;
                         // In ellipse2 mode, the second point snaps as an arc point instead of an
                         // end point.
                         if (AppSettings.ActiveEditMode == EditMode.ellipse2)
                             snapType = SnapPointType.arcpoint;
                         break;
-                    case EditStatus.pt1_draw_arc:
-                    case EditStatus.pt3_created:
+                    case EditStatus.move3:
+                    case EditStatus.edit3:
                         snapType = SnapPointType.arcpoint;
                         break;
                 }
@@ -1142,7 +1146,6 @@ namespace fenvovo
                     break;
 
                 case ToolShapeType.CIRCLE:
-                case ToolShapeType.NONE:
                 default:
                     {
                         ToolShapeInfo.IsShow = false;

@@ -92,7 +92,7 @@ namespace fenvovo
                     {
                         // A single point is written as PTP unless its extended data supplies its
                         // own type.
-                        case ShapeType.Point:
+                        case ShapeType.point:
                             {
                                 string type = "PTP";
                                 if (shape.Pt1.Extend != null)
@@ -120,7 +120,7 @@ namespace fenvovo
                                 content.Append("\r\n");
                                 break;
                             }
-                        case ShapeType.Line:
+                        case ShapeType.line:
                             {
                                 // If the start joins the previous shape, that shape's end line
                                 // already gives this point, so it is not written twice.
@@ -147,7 +147,7 @@ namespace fenvovo
                                 content.Append("\r\n");
                                 break;
                             }
-                        case ShapeType.Circle:
+                        case ShapeType.ellipse:
                             {
                                 string line1 = string.Format(ParseInfo.Culture,"{0},{1:F3},{2:F3},{3:F3},{4:F2}", "CP_CS", x1, y1, z1, r1);
                                 content.Append(line1);
@@ -162,7 +162,7 @@ namespace fenvovo
 
                                 break;
                             }
-                        case ShapeType.Arc:
+                        case ShapeType.arc:
                             {
                                 if (!shape.IsConnectStartSide)
                                 {

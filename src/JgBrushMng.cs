@@ -99,7 +99,7 @@ namespace fenvovo
             }
 
             // なし
-            if (drawPointType == DrawPointType.none)
+            if (drawPointType == DrawPointType.unknown)
             {
                 // With none, any earlier Fill is left as it was rather than cleared.
                 return;

@@ -279,7 +279,7 @@ namespace fenvovo
                         connectShape1.Pt2.Extend = new ExtendInfomation();
                     }
                     string setPoint = JRCTypes.makePointType();
-                    shapeMng.SetExtendInfoForModify(srcShape.Pt1, setPoint, srcShape.ShapeType, isSimpleMode: true);
+                    shapeMng.SetExtendInfoForModify(srcShape.Pt1, setPoint, srcShape.ShapeType, isModifyTypeNo: true);
 
                     connectShape1.Pt2.Extend.CopyData(srcShape.Pt1.Extend);
                     shapeMng.UpdateTooltipsPair(connectShape1, srcShape);
@@ -304,7 +304,7 @@ namespace fenvovo
                     }
 
                     string setPoint = JRCTypes.makePointType();
-                    shapeMng.SetExtendInfoForModify(connectShape2.Pt1, setPoint, connectShape2.ShapeType, isSimpleMode: true);
+                    shapeMng.SetExtendInfoForModify(connectShape2.Pt1, setPoint, connectShape2.ShapeType, isModifyTypeNo: true);
 
                     srcShape.Pt2.Extend.CopyData(connectShape2.Pt1.Extend);
                     shapeMng.UpdateTooltipsPair(srcShape, connectShape2);

@@ -181,16 +181,16 @@ namespace fenvovo
                 //スナップ可能点マーカー表示
                 switch (pointType)
                 {
-                    case SnapPointType.main:
+                    case SnapPointType.onepoint:
                         pathSnapOver = pathMain;
                         break;
-                    case SnapPointType.start:
+                    case SnapPointType.startpoint:
                         pathSnapOver = pathStartPoint;
                         break;
-                    case SnapPointType.end:
+                    case SnapPointType.endpoint:
                         pathSnapOver = pathEndPoint;
                         break;
-                    case SnapPointType.center:
+                    case SnapPointType.arcpoint:
                         pathSnapOver = pathArcPoint;
                         break;
                     // An unlisted point type leaves snap mode off.
@@ -453,16 +453,16 @@ namespace fenvovo
             {
                 switch (status)
                 {
-                    case SnapPointType.main:
-                    case SnapPointType.start:
+                    case SnapPointType.onepoint:
+                    case SnapPointType.startpoint:
                         mmX = this.pt1.X;
                         mmY = this.pt1.Y;
                         break;
-                    case SnapPointType.end:
+                    case SnapPointType.endpoint:
                         mmX = this.pt2.X;
                         mmY = this.pt2.Y;
                         break;
-                    case SnapPointType.center:
+                    case SnapPointType.arcpoint:
                         mmX = this.pt3.X;
                         mmY = this.pt3.Y;
                         break;

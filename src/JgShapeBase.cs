@@ -546,7 +546,7 @@ namespace fenvovo
 
       // 開始端、終端の表示タイプの更新
       PenLineCap stroke_cap =
-        (ToolShapeType.ROUND == ProjectMng.ToolShape_Type) ?
+        (ToolShapeType.CIRCLE == ProjectMng.ToolShape_Type) ?
         PenLineCap.Round :
         ToolShapeInfo.LineCap;
 

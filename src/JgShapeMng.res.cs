@@ -52,7 +52,7 @@ namespace fenvovo {
                     tooltip1 = getTooltipName(_jgShape.Pt1);
                     tooltip2 = getTooltipName(_jgShape.Pt2);
                     break;
-                case ShapeType.beam:
+                case ShapeType.ellipse:
                     // A beam's two points always use the fixed "CP_CS" and "CP_CC" entries,
                     // whatever their connection state.
                     SetExtendInfoForCreateSub(_jgShape.Pt1, "CP_CS");
@@ -310,7 +310,7 @@ namespace fenvovo {
                 cFillet.GetCentralPointOfInscribedCircle(pA, pB, pC, radius, ref centralPoint, ref abContact, ref cbContact, ref arcPoint);
             // Every status other than Corner_Vaild counts as a failure, and then the ref points
             // must not be used.
-            if (res == EnumAngleStatus.Corner_Vaild) {
+            if (res == EnumAngleStatus.Normal) {
                 // ヒットするので作成
                 return true;
             }

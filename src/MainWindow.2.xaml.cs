@@ -732,9 +732,9 @@ namespace fenvovo {
                         dlg.rbCircle.IsChecked = true;
                         break;
                 }
-                dlg.ToolWidth = ProjectMng.ToolWidth;
-                dlg.ToolHeight = ProjectMng.ToolHeight;
-                dlg.ToolMountingAngle = ProjectMng.ToolMountingAangle;
+                dlg.set_ToolWidth(ProjectMng.ToolWidth);
+                dlg.set_ToolHeight(ProjectMng.ToolHeight);
+                dlg.set_ToolMountingAngle(ProjectMng.ToolMountingAangle);
                 // The slider holds the view level negated, so the dialog's own ToolViewLevel has
                 // to come back in project terms.
                 dlg.sdToolViewLevel.Value = -ProjectMng.ToolViewLevel;

@@ -645,7 +645,7 @@ namespace fenvovo {
         }
 
         /// <summary>
-        /// Tool offset is offered only for the edge tool type, and only on a layer other than none
+        /// Tool offset is offered only for the circle tool type, and only on a layer other than none
         /// or support, which in practice means main. Each disabled branch also clears IsChecked, so
         /// a toggle that was on cannot stay pressed while the command is unavailable.
         /// </summary>
@@ -653,7 +653,7 @@ namespace fenvovo {
         {
             // This check does not need shapeMng, so unlike the other handlers it runs even before
             // the manager exists.
-            if (ProjectMng.ToolShape_Type != ToolType.edge)
+            if (ProjectMng.ToolShape_Type != ToolShapeType.CIRCLE)
             {
                 this.btToolOffset.Effect = effect;
                 this.mnuToolOffset.Effect = effect;

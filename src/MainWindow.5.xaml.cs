@@ -546,27 +546,27 @@ namespace fenvovo
 
             switch (mode)
             {
-                case EditMode.addPoint:
+                case EditMode.point:
                     btPoint.IsChecked = true;
                     mnuPoint.IsChecked = true;
                     break;
-                case EditMode.addLine:
+                case EditMode.line:
                     btLine.IsChecked = true;
                     mnuLine.IsChecked = true;
                     break;
-                case EditMode.addEllipse:
+                case EditMode.ellipse:
                     btEllipse.IsChecked = true;
                     mnuEllipse.IsChecked = true;
                     break;
-                case EditMode.addEllipse2:
+                case EditMode.ellipse2:
                     btEllipse2.IsChecked = true;
                     mnuEllipse2.IsChecked = true;
                     break;
-                case EditMode.addArc:
+                case EditMode.arc:
                     btArc.IsChecked = true;
                     mnuArc.IsChecked = true;
                     break;
-                case EditMode.addAutoArc:
+                case EditMode.autoArc:
                     btAutoArc.IsChecked = true;
                     mnuAutoArc.IsChecked = true;
                     break;
@@ -578,7 +578,7 @@ namespace fenvovo
                     btArrow.IsChecked = true;
                     mnuArrow.IsChecked = true;
                     break;
-                case EditMode.settingToolOffset:
+                case EditMode.tooloffset:
                     btToolOffset.IsChecked = true;
                     mnuToolOffset.IsChecked = true;
                     break;
@@ -589,6 +589,8 @@ namespace fenvovo
                 case EditMode.changeToStopPoint:
                     btChangeToStopPoint.IsChecked = true;
                     mnuChangeToStopPoint.IsChecked = true;
+                    break;
+                case EditMode.changePoints:
                     break;
                 default:
                     btArrow.IsChecked = true;

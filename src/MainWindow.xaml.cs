@@ -246,8 +246,8 @@ namespace fenvovo
             }
 
             // 背景画像
-            bkImage.Width = imageOriginalWidth * JgScale.ActualScale;
-            bkImage.Height = imageOriginalHeight * JgScale.ActualScale;
+            bkImage.Width = imageOriginalWidth * (double)JgScale.ActualScale;
+            bkImage.Height = imageOriginalHeight * (double)JgScale.ActualScale;
 
             // When an axis is reversed, the page's maximum coordinate becomes the left or top
             // edge. The negated max value is then used as the offset instead of the min value.
@@ -350,9 +350,9 @@ namespace fenvovo
             // gives a NaN ratio here.
             double offsetPercentH = this.editScrollViewer.HorizontalOffset / this.editScrollViewer.ExtentWidth;
             double offsetPercentV = this.editScrollViewer.VerticalOffset / this.editScrollViewer.ExtentHeight;
-            double old_scale = JgScale.ActualScale;
+            double old_scale = (double)JgScale.ActualScale;
             JgScale.UpdateScaleInfo();
-            double new_scale = JgScale.ActualScale;
+            double new_scale = (double)JgScale.ActualScale;
             // Zoom keeps the scroll position at the same fraction of the content. The page part of
             // the extent is rescaled and the two page margins are added back. For example, extent
             // 1200 with margin 100 at old scale 1.0 and new scale 2.0 gives (1200-200)/1.0*2.0+200

@@ -384,7 +384,7 @@ namespace fenvovo {
                                 }
                                 break;
                             //円図形の場合
-                            case ShapeType.circle:
+                            case ShapeType.ellipse:
                                 //円描画
                                 if (shape.Pt2.Extend == null || shape.Pt2.Extend.Speed == 360) {
                                     RenderEllipse(ctx,
@@ -560,7 +560,7 @@ namespace fenvovo {
                                 }
                                 break;
                             //円図形の場合
-                            case ShapeType.circle:
+                            case ShapeType.ellipse:
                                 //円描画
                                 if (shape.Pt2.Extend == null || shape.Pt2.Extend.Speed == 360) {
                                     RenderEllipse(ctx,
@@ -1276,7 +1276,7 @@ namespace fenvovo {
                         }
                         break;
                     //円図形の場合
-                    case ShapeType.circle:
+                    case ShapeType.ellipse:
                         RenderString(
                             drawingContext,
                             JgScale.MmToPixel(shape.Pt1.X, true) - renderOffsetX,

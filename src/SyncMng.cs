@@ -34,6 +34,18 @@ namespace fenvovo
         #endregion
         }
 
+        // 相手から受信するメッセージ (the same numbers as JRMessage)
+        public enum SyncWindowMessage
+        {
+            SyncStart = 0x8000,         // WM_APP + 0
+            SyncEnd = 0x8001,           // WM_APP + 1
+            SyncBegin = 0x8002,         // WM_APP + 2
+            GetLastError = 0x8003,      // WM_APP + 3
+            GetSyncCode = 0x8004,       // WM_APP + 4
+            IsSync = 0x8005,            // WM_APP + 5
+            WriteRequest = 0x8006,      // WM_APP + 6
+        }
+
         // エラーコード
         [Flags]
         public enum VELNEDEXErrorCode

@@ -65,7 +65,7 @@ namespace fenvovo
         {
             switch (shapeType)
             {
-                case ShapeType.movepoint:
+                case ShapeType.point:
                     {
                         //当該点楕円制御点１を取得
                         mmX = pt1.X;
@@ -86,7 +86,7 @@ namespace fenvovo
                         mmY = pt2.Y;
                     }
                     break;
-                case ShapeType.circle:
+                case ShapeType.ellipse:
                     {
                         //当該点楕円制御点１を取得
                         mmX = pt1.X;
@@ -121,7 +121,7 @@ namespace fenvovo
 
             switch (shapeType)
             {
-                case ShapeType.movepoint:
+                case ShapeType.point:
                     {
                         degR = pt1.R;
                     }
@@ -138,7 +138,7 @@ namespace fenvovo
                         degR = pt2.R;
                     }
                     break;
-                case ShapeType.circle:
+                case ShapeType.ellipse:
                     {
                         //当該点楕円制御点１を取得
                         degR = pt1.R;
@@ -162,7 +162,7 @@ namespace fenvovo
             ConnectSide retVal = ConnectSide.noSnapSide;
             switch (shapeType)
             {
-                case ShapeType.movepoint:
+                case ShapeType.point:
                     {
                         retVal = ConnectSide.noSnapSide;
                     }
@@ -186,7 +186,7 @@ namespace fenvovo
                     }
                     break;
 
-                case ShapeType.circle:
+                case ShapeType.ellipse:
                     {
                         if (path.Equals(pathStartPoint) == true)
                         {
@@ -214,7 +214,7 @@ namespace fenvovo
             ConnectSide retVal = ConnectSide.noSnapSide;
             switch (shapeType)
             {
-                case ShapeType.movepoint:
+                case ShapeType.point:
                     {
                         retVal = ConnectSide.noSnapSide;
                     }
@@ -239,7 +239,7 @@ namespace fenvovo
                     }
                     break;
 
-                case ShapeType.circle:
+                case ShapeType.ellipse:
                     {
                         if (type == SnapPointType.startpoint)
                         {
@@ -270,8 +270,7 @@ namespace fenvovo
 
             switch (editStatus)
             {
-                case EditStatus.e_pt1_tra:
-                case EditStatus.e_r_ctrl_rot:
+                case EditStatus.move1:
 
                     if ((shapeType == ShapeType.line) || (shapeType == ShapeType.arc))
                     {
@@ -284,8 +283,7 @@ namespace fenvovo
 
                     break;
 
-                case EditStatus.e_pt2_tra:
-                case EditStatus.e_ctrl1_tra_1_2l:
+                case EditStatus.move2:
 
                     if ((shapeType == ShapeType.line) || (shapeType == ShapeType.arc))
                     {
@@ -300,14 +298,13 @@ namespace fenvovo
 
                     break;
 
-                case EditStatus.e_ctrl2_tra:
-                case EditStatus.e_ctrl1_tra_3:
+                case EditStatus.move3:
                     {
                         cnSide = ConnectSide.other;
                     }
                     break;
 
-                case EditStatus.e_all_tra:
+                case EditStatus.moveAll:
 
                     if ((shapeType == ShapeType.line) || (shapeType == ShapeType.arc))
                     {
@@ -316,7 +313,7 @@ namespace fenvovo
 
                     break;
 
-                case EditStatus.notedit:
+                case EditStatus.yet:
                 default:
                     break;
             }

@@ -75,6 +75,11 @@ namespace fenvovo
         edit,   //作図中データ
         changePointsRobot,   //点変更中データ
         changePointsEditView,   //点変更中データ
+        // Flags OR-ed onto a status for the stroke colour (JgBrushMng); kept clear of the values above.
+        connect = 0x100,
+        reserved = 0x200,
+        entrySupport = 0x400,
+        start = 0x800,
     }
     /// <summary>
     /// 図形タイプ
