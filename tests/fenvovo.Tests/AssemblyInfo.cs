@@ -1,0 +1,2 @@
+// The program keeps much state in static fields (ProjectMng, JgScale, AppSettings).
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
