@@ -84,7 +84,7 @@ namespace fenvovo
                     string args = String.Format(" \"{0}\" \"{1}\" -x93 -y93", tbFilePath.Text, jcsName);
                     ProcessStartInfo info = new ProcessStartInfo();
                     info.WorkingDirectory = converterPath;
-                    info.FileName = "ConvertGbrToJcs.exe";
+                    info.FileName = Path.Combine(converterPath, "ConvertGbrToJcs.exe");
                     info.Arguments = args;
                     // The process is started from the ruby\bin folder beside the entry assembly;
                     // WaitForExit blocks the UI thread until conversion ends, so the area is read
