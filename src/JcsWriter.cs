@@ -21,6 +21,9 @@ namespace fenvovo
             try
             {
                 string filename = filePath;
+                // .NET knows Shift_JIS only once the code-page provider is registered; registering
+                // it again is harmless.
+                Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
                 System.Text.Encoding enc = System.Text.Encoding.GetEncoding("Shift_JIS");
                 System.IO.StreamWriter sw =
                     new System.IO.StreamWriter(filename, false, enc);

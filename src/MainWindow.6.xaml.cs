@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Shapes;
 using System.Drawing;
@@ -167,15 +168,15 @@ namespace fenvovo
             Loaded += Window_Loaded;
             Closing += Window_Closing;
 
-            BindCommand(ApplicationCommands.New, ExecutedCreateNew, CanExecuteCreateNew);
-            BindCommand(ApplicationCommands.Open, ExecutedOpen, CanExecuteOpen);
-            BindCommand(ApplicationCommands.SaveAs, ExecutedSaveAs, CanExecuteSaveAs);
-            BindCommand(ApplicationCommands.Save, ExecutedSave, CanExecuteSave);
-            BindCommand("JcsImport", ExecutedJcsImport, CanExecuteJcsImport);
-            BindCommand("JcsExport", ExecutedJcsExport, CanExecuteJcsExport);
+            RoutedCommand createNew = BindCommand(ApplicationCommands.New, ExecutedCreateNew, CanExecuteCreateNew);
+            RoutedCommand open = BindCommand(ApplicationCommands.Open, ExecutedOpen, CanExecuteOpen);
+            RoutedCommand saveAs = BindCommand(ApplicationCommands.SaveAs, ExecutedSaveAs, CanExecuteSaveAs);
+            RoutedCommand save = BindCommand(ApplicationCommands.Save, ExecutedSave, CanExecuteSave);
+            RoutedCommand jcsImport = BindCommand("JcsImport", ExecutedJcsImport, CanExecuteJcsImport);
+            RoutedCommand jcsExport = BindCommand("JcsExport", ExecutedJcsExport, CanExecuteJcsExport);
             RoutedCommand dxfImport = BindCommand("DxfImport", ExecutedDxfImport, CanExecuteDxfImport);
             RoutedCommand gerberImport = BindCommand("GerberImport", ExecutedGerberImport, CanExecuteGerberImport);
-            BindCommand("JRCSync", ExecutedJRCSync, CanExecuteJRCSync);
+            RoutedCommand jrcSync = BindCommand("JRCSync", ExecutedJRCSync, CanExecuteJRCSync);
             RoutedCommand pageSettings = BindCommand("PageSettings", ExecutedPageSettings, CanExecutePageSettings);
             RoutedCommand close = BindCommand(ApplicationCommands.Close, ExecutedClose, CanExecuteClose);
             RoutedCommand cut = BindCommand(ApplicationCommands.Cut, ExecutedCut, CanExecuteCut);
@@ -209,7 +210,7 @@ namespace fenvovo
             RoutedCommand showGrid = BindCommand("ShowGrid", ExecutedShowGrid, CanExecuteShowGrid);
             RoutedCommand gridIntervalSettings = BindCommand("GridIntervalSettings", ExecutedGridIntervalSettings, CanExecuteGridIntervalSettings);
             RoutedCommand toolSetting = BindCommand("ToolSetting", ExecuteToolSetting, CanExecuteToolSetting);
-            BindCommand("ChangeLanguage", ExecutedChangeLanguage, CanExcecuteChangeLanguage);
+            RoutedCommand changeLanguage = BindCommand("ChangeLanguage", ExecutedChangeLanguage, CanExcecuteChangeLanguage);
             RoutedCommand arrow = BindCommand("Arrow", ExecutedArrow, CanExecuteArrow);
             RoutedCommand point = BindCommand("Point", ExecutedPoint, CanExecutePoint);
             RoutedCommand line = BindCommand("Line", ExecutedLine, CanExecuteLine);
@@ -234,8 +235,8 @@ namespace fenvovo
             RoutedCommand lineCreateCenter = BindCommand("LineCreateCenter", ExecutedLineCreateCenter, CanExecuteLineCreateCenter);
             RoutedCommand shapeSelPrev = BindCommand("ShapeSelPrev", ExecutedShapeSelPrev, CanExecuteShapeSelPrev);
             RoutedCommand shapeSelNext = BindCommand("ShapeSelNext", ExecutedShapeSelNext, CanExecuteShapeSelNext);
-            BindCommand(ApplicationCommands.Help, ExecutedHelp, CanExecuteHelp);
-            BindCommand("AppInfo", ExecutedAppInfo, CanExecuteAppInfo);
+            RoutedCommand help = BindCommand(ApplicationCommands.Help, ExecutedHelp, CanExecuteHelp);
+            RoutedCommand appInfo = BindCommand("AppInfo", ExecutedAppInfo, CanExecuteAppInfo);
             RoutedCommand makePassingPoint = BindCommand("MakePassingPoint", ExecutedMakePassingPoint, CanExecuteMakePassingPoint);
             RoutedCommand makeStopPoint = BindCommand("MakeStopPoint", ExecutedMakeStopPoint, CanExecuteMakeStopPoint);
             RoutedCommand changeToPassingPoint = BindCommand("ChangeToPassingPoint", ExecutedChangeToPassingPoint, CanExecuteChangeToPassingPoint);
@@ -249,16 +250,23 @@ namespace fenvovo
             DockPanel.SetDock(menuMain, Dock.Top);
             DockMain.Children.Add(menuMain);
 
-            mnuFile = AddMenuItem(menuMain, null);
+            mnuFile = AddMenuItem(menuMain, null, nameof(Properties.Resources.MenuFile));
+            AddMenuItem(mnuFile, createNew);
+            AddMenuItem(mnuFile, open);
+            AddMenuItem(mnuFile, save);
+            AddMenuItem(mnuFile, saveAs);
+            AddMenuItem(mnuFile, jcsImport);
+            AddMenuItem(mnuFile, jcsExport);
             mnuDxfImport = AddMenuItem(mnuFile, dxfImport);
             mnuGerberImport = AddMenuItem(mnuFile, gerberImport);
             mnuClearImport = AddMenuItem(mnuFile, clearImport);
             mnuImageSetteings = AddMenuItem(mnuFile, bkImageSettings);
             mnuClearBkImage = AddMenuItem(mnuFile, clearBkImage);
             mnuPageSettings = AddMenuItem(mnuFile, pageSettings);
+            AddMenuItem(mnuFile, jrcSync);
             mnuExit = AddMenuItem(mnuFile, close);
 
-            mnuEdit = AddMenuItem(menuMain, null);
+            mnuEdit = AddMenuItem(menuMain, null, nameof(Properties.Resources.MenuEdit));
             mnuCut = AddMenuItem(mnuEdit, cut);
             mnuCopy = AddMenuItem(mnuEdit, copy);
             mnuPaste = AddMenuItem(mnuEdit, paste);
@@ -267,7 +275,7 @@ namespace fenvovo
             mnuRedo = AddMenuItem(mnuEdit, redo);
             mnuSelectAll = AddMenuItem(mnuEdit, selectAll);
 
-            mnuView = AddMenuItem(menuMain, null);
+            mnuView = AddMenuItem(menuMain, null, nameof(Properties.Resources.MenuView));
             mnuZoomIn = AddMenuItem(mnuView, zoomIn);
             mnuZoomOut = AddMenuItem(mnuView, zoomOut);
             mnuZoom50 = AddMenuItem(mnuView, zoom50);
@@ -288,10 +296,10 @@ namespace fenvovo
             mnuShowPointNo = AddMenuItem(mnuView, showPointNo);
             mnuToolSetting = AddMenuItem(mnuView, toolSetting);
 
-            mnuObj = AddMenuItem(menuMain, null);
+            mnuObj = AddMenuItem(menuMain, null, nameof(Properties.Resources.MenuObj));
             mnuEnableMain = AddMenuItem(mnuObj, enableMain);
             mnuEnableSupport = AddMenuItem(mnuObj, enableSupport);
-            mnuPassingPoint = AddMenuItem(mnuObj, null);
+            mnuPassingPoint = AddMenuItem(mnuObj, null, nameof(Properties.Resources.MenuMakePointType));
             mnuMakePassingPoint = AddMenuItem(mnuPassingPoint, makePassingPoint);
             mnuMakeStopPoint = AddMenuItem(mnuPassingPoint, makeStopPoint);
             mnuArrow = AddMenuItem(mnuObj, arrow);
@@ -310,7 +318,7 @@ namespace fenvovo
             mnuNextShape = AddMenuItem(mnuObj, shapeSelNext);
             mnuShapeProperty = AddMenuItem(mnuObj, propertyDlg);
 
-            mnuTool = AddMenuItem(menuMain, null);
+            mnuTool = AddMenuItem(menuMain, null, nameof(Properties.Resources.MenuTool));
             mnuShapeCreate = AddMenuItem(mnuTool, shapeCreate);
             mnuShapeModify = AddMenuItem(mnuTool, shapeModify);
             mnuShapeMove = AddMenuItem(mnuTool, shapeMove);
@@ -323,6 +331,11 @@ namespace fenvovo
             mnuShapeEllipseCreateMiddle = AddMenuItem(mnuTool, ellipseCreateMiddle);
             mnuShapePointCreateCenter = AddMenuItem(mnuTool, pointCreateCenter);
             mnuShapeLineCreateCenter = AddMenuItem(mnuTool, lineCreateCenter);
+            AddMenuItem(mnuTool, changeLanguage);
+
+            MenuItem mnuHelp = AddMenuItem(menuMain, null, nameof(Properties.Resources.MenuHelp));
+            AddMenuItem(mnuHelp, help);
+            AddMenuItem(mnuHelp, appInfo);
 
             toolBarTray1 = new ToolBarTray();
             DockPanel.SetDock(toolBarTray1, Dock.Top);
@@ -457,13 +470,15 @@ namespace fenvovo
         }
 
         /// <summary>
-        /// A null command makes a plain submenu header, as with mnuFile or mnuPassingPoint. No
-        /// Header is set here, so any text must come from the command or be set later.
+        /// A null command makes a plain submenu header, as with mnuFile or mnuPassingPoint. Without
+        /// a resource key the text comes from the command. With one, the Header is bound to that
+        /// key through the "resources" provider, so CultureResources.ChangeCulture updates it.
         /// </summary>
-        private static MenuItem AddMenuItem(ItemsControl parent, ICommand command)
+        private static MenuItem AddMenuItem(ItemsControl parent, ICommand command, string resourceKey = null)
         {
             MenuItem item = new MenuItem();
             item.Command = command;
+            if (resourceKey != null) item.SetBinding(HeaderedItemsControl.HeaderProperty, new Binding(resourceKey) { Source = CultureResources.ResourceProvider });
             parent.Items.Add(item);
             return item;
         }
@@ -471,11 +486,13 @@ namespace fenvovo
         /// <summary>
         /// The ButtonBase constraint lets one helper make both Button and ToggleButton. For a
         /// ToggleButton, only Command is set, so IsChecked is not tied to the command's state here.
+        /// The button shows the command's text, which for BindCommand(string) is the command name.
         /// </summary>
         private static T AddToolButton<T>(ToolBar toolBar, ICommand command) where T : ButtonBase, new()
         {
             T button = new T();
             button.Command = command;
+            button.Content = ((RoutedUICommand)command).Text;
             toolBar.Items.Add(button);
             return button;
         }
