@@ -207,8 +207,8 @@ namespace fenvovo
                         // once, as that group's first point.
                         expanded_x = x3;
                         expanded_y = y3;
-                        expanded_lx = x3;
-                        expanded_ly = y3;
+                        expanded_lx = lx3;
+                        expanded_ly = ly3;
                         ConvertValues(ref x1, ref y1);
                         ConvertValues(ref x2, ref y2);
                         ConvertValues(ref x3, ref y3);

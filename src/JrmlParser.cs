@@ -311,10 +311,10 @@ namespace fenvovo
                 switch (xmlAtt.Name)
                 {
                     case Atr_HomeExist:
-                        ProjectMng.IsHomePointExist = Boolean.Parse(xmlAtt.Value);
+                        ProjectMng.IsHomePointExist = xmlAtt.Value == "1";
                         break;
                     case Atr_PointNumView:
-                        m_shapeMng.IsMisMatchWithCPoints = Boolean.Parse(xmlAtt.Value);
+                        m_shapeMng.IsMisMatchWithCPoints = xmlAtt.Value == "0";
                         break;
                 }
             }
