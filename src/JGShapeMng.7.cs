@@ -85,6 +85,115 @@ namespace fenvovo
                 tmpshape.UpdateDrawBrush();
             }
         }
+
+        /// <summary>
+        /// 選択状態を変更（１図形）
+        /// Shift and Ctrl both add the shape to the selection or take it out again, as the click
+        /// handler describes. The caller keeps the other shapes and passes that new state as
+        /// isSelect, so isSelect is applied with or without the keys. Copying the shape's own
+        /// state, as SetSelectPath does for its chain, would leave a single shape unchanged.
+        /// </summary>
+        /// <param name="shape"></param>
+        /// <param name="isSelect"></param>
+        /// <param name="isKeyShift"></param>
+        /// <param name="isKeyCtrl"></param>
+        //////////////////////////
+        public void SetSelect(JgShape shape, bool isSelect, bool isKeyShift, bool isKeyCtrl)
+        {
+            if (shape == null) {
+                return;
+            }
+            shape.IsSelected = isSelect;
+            // The brush is refreshed so the drawn colour follows the new state.
+            shape.UpdateDrawBrush();
+        }
+
+        /// <summary>
+        /// レイヤー内の全図形の選択状態を変更
+        /// LayerType.none means the main, support and import layers together.
+        /// </summary>
+        /// <param name="isSelect"></param>
+        /// <param name="layerType"></param>
+        //////////////////////////
+        public void SetSelectAllShapes(bool isSelect, LayerType layerType)
+        {
+            foreach (LayerType layer in new LayerType[] { LayerType.main, LayerType.support, LayerType.import }) {
+                if (layerType != LayerType.none && layerType != layer) {
+                    continue;
+                }
+                foreach (JgShape shape in LayerTypeToShapeList(layer)) {
+                    SetSelect(shape, isSelect, false, false);
+                }
+            }
+        }
+
+        /// <summary>
+        /// 範囲選択
+        /// The band is in edit canvas pixels and the shape points are in mm, so its corners go
+        /// through PixelToMm, the inverse of the MmToPixel that places the paths. A mirrored axis
+        /// swaps the converted corners, which IsInnerRectangle sorts. A shape is added when all its
+        /// points lie inside. A hidden layer is skipped so that nothing unseen gets selected.
+        /// LayerType.none means every layer.
+        /// </summary>
+        //////////////////////////
+        public void SetSelectRange(double left, double top, double right, double bottom, LayerType layerType)
+        {
+            double mmLeft = JgScale.PixelToMm(left, true);
+            double mmTop = JgScale.PixelToMm(top, false);
+            double mmRight = JgScale.PixelToMm(right, true);
+            double mmBottom = JgScale.PixelToMm(bottom, false);
+
+            foreach (LayerType layer in new LayerType[] { LayerType.main, LayerType.support, LayerType.import }) {
+                bool isShow = (layer == LayerType.main) ? MainWindow.IsShowMain : (layer == LayerType.support) ? MainWindow.IsShowSupport : MainWindow.IsShowImport;
+                if ((layerType != LayerType.none && layerType != layer) || !isShow) {
+                    continue;
+                }
+                foreach (JgShape shape in LayerTypeToShapeList(layer)) {
+                    if (shape.IsInnerRectangle(mmLeft, mmTop, mmRight, mmBottom)) {
+                        SetSelect(shape, true, false, false);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// 前の図形を選択
+        /// </summary>
+        //////////////////////////
+        public void SetSelectPrev()
+        {
+            SetSelectPrevNext(false);
+        }
+
+        /// <summary>
+        /// 次の図形を選択
+        /// </summary>
+        //////////////////////////
+        public void SetSelectNext()
+        {
+            SetSelectPrevNext(true);
+        }
+
+        /// <summary>
+        /// Leaves selected only the shape of the active layer before the first selected shape, or
+        /// after the last one. With nothing selected, Next starts at the first shape and Prev at
+        /// the last. There is no wrap: at either end the end shape stays selected.
+        /// </summary>
+        private void SetSelectPrevNext(bool isNext)
+        {
+            List<JgShape> shapeList = LayerTypeToShapeList(AppSettings.ActiveLayer);
+            if (shapeList == null || shapeList.Count == 0) {
+                return;
+            }
+            JgShape baseShape = isNext ? shapeList.LastOrDefault(s => s.IsSelected) : shapeList.FirstOrDefault(s => s.IsSelected);
+            JgShape newShape = isNext ? shapeList[0] : shapeList[shapeList.Count - 1];
+            if (baseShape != null) {
+                int baseIndex = -1;
+                newShape = GetPrevNextJgShape(baseShape, isNext, ref baseIndex) ?? baseShape;
+            }
+            SetSelectAllShapes(false, LayerType.none);
+            SetSelect(newShape, true, false, false);
+        }
         #endregion
 
         #region ゲットメソッド ******************************

@@ -385,6 +385,29 @@ namespace fenvovo
             path.MouseLeftButtonDown += new MouseButtonEventHandler(path_MouseLeftButtonDown);
             path.MouseLeftButtonUp += new MouseButtonEventHandler(path_MouseLeftButtonUp);
             path.LostMouseCapture += new MouseEventHandler(path_LostMouseCapture);
+            // A right click opens the shape menu; path_ContextMenuOpening picks the shape first.
+            path.ContextMenu = menuContextPath;
+            path.ContextMenuOpening += new ContextMenuEventHandler(path_ContextMenuOpening);
+        }
+
+        /// <summary>
+        /// Remembers the right-clicked shape for the Property item. A shape outside the selection
+        /// becomes the only selected shape, so Cut, Copy and Delete act on it too. The menu opens
+        /// only on a shape's own paths and only where a left click selects.
+        /// </summary>
+        private void path_ContextMenuOpening(object sender, ContextMenuEventArgs e) {
+            currrentShapeForContextMenu = GetJgShapeFromPath(sender as Path);
+            if (currrentShapeForContextMenu == null || AppSettings.IsPointChanging
+                || (AppSettings.ActiveEditMode != EditMode.edit && AppSettings.ActiveEditMode != EditMode.tooloffset)) {
+                e.Handled = true;
+                return;
+            }
+            if (!currrentShapeForContextMenu.IsSelected) {
+                SetSelectAllShapes(false, LayerType.none);
+                SetSelect(currrentShapeForContextMenu, true, false, false);
+                UpdateSelectionState();
+                UpdateRenderBitmapFromShapeMng();
+            }
         }
 
         private void CreateContextMenu() {
@@ -828,6 +851,8 @@ namespace fenvovo
 
                 isDrag = false;
                 element.ReleaseMouseCapture();
+                // Puts the move preview back below the paths, as the button-up does.
+                (Application.Current.MainWindow as MainWindow).SetZIndex_ImageMove(0);
                 EndPathsDrag(false);
             } catch (System.Exception) {
                 isDrag = false;
@@ -849,6 +874,9 @@ namespace fenvovo
         private void menuItemCut_Click(object sender, RoutedEventArgs e) {
             try {
                 CutSelectShapes();
+                // As the window's command does: redraw the cache and mark the project edited.
+                UpdateRenderBitmapFromShapeMng();
+                IsEditedProj = true;
             } catch (System.Exception) {
                 string caption = Properties.Resources.GeneralTitle;
                 string strMessage = Properties.Resources.ErrorCut;
@@ -859,6 +887,9 @@ namespace fenvovo
         private void menuItemDelete_Click(object sender, RoutedEventArgs e) {
             try {
                 DeleteSelectShapes();
+                // As the window's command does: redraw the cache and mark the project edited.
+                UpdateRenderBitmapFromShapeMng();
+                IsEditedProj = true;
             } catch (System.Exception) {
                 string caption = Properties.Resources.GeneralTitle;
                 string strMessage = Properties.Resources.ErrorDelete;
@@ -869,6 +900,9 @@ namespace fenvovo
         private void menuItemPaste_Click(object sender, RoutedEventArgs e) {
             try {
                 PasteShapes();
+                // As the window's command does: redraw the cache and mark the project edited.
+                UpdateRenderBitmapFromShapeMng();
+                IsEditedProj = true;
             } catch (System.Exception) {
                 string caption = Properties.Resources.GeneralTitle;
                 string strMessage = Properties.Resources.ErrorPaste;

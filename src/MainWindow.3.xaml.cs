@@ -836,6 +836,9 @@ namespace fenvovo {
         #region ** 이미지 이동 관련 Z Index 수정 **
         public void SetZIndex_ImageMove(int zIndex)
         {
+            // Bk_Preview's children set no Z-index, so they stack in the order they were added,
+            // edit_Canvas last. 1 lifts the move preview above the paths for a drag, 0 restores it.
+            Panel.SetZIndex(renderImageMove, zIndex);
         }
         #endregion
 
