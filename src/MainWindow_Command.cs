@@ -30,7 +30,7 @@ namespace fenvovo
                     strPath = Path.Combine(path, "fenvovo_en.chm");
                 }
 
-                Process p = Process.Start(strPath);
+                Process p = Process.Start(new ProcessStartInfo(strPath) { UseShellExecute = true });
                 // A handle value of -2 as the insert-after argument of SetWindowPos is
                 // HWND_NOTOPMOST; the flags keep the size, position and activation and show the
                 // window.
