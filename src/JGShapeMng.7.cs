@@ -132,8 +132,7 @@ namespace fenvovo
         /// The band is in edit canvas pixels and the shape points are in mm, so its corners go
         /// through PixelToMm, the inverse of the MmToPixel that places the paths. A mirrored axis
         /// swaps the converted corners, which IsInnerRectangle sorts. A shape is added when all its
-        /// points lie inside. A hidden layer is skipped so that nothing unseen gets selected.
-        /// LayerType.none means every layer.
+        /// points lie inside. LayerType.none means every layer.
         /// </summary>
         //////////////////////////
         public void SetSelectRange(double left, double top, double right, double bottom, LayerType layerType)
@@ -144,8 +143,7 @@ namespace fenvovo
             double mmBottom = JgScale.PixelToMm(bottom, false);
 
             foreach (LayerType layer in new LayerType[] { LayerType.main, LayerType.support, LayerType.import }) {
-                bool isShow = (layer == LayerType.main) ? MainWindow.IsShowMain : (layer == LayerType.support) ? MainWindow.IsShowSupport : MainWindow.IsShowImport;
-                if ((layerType != LayerType.none && layerType != layer) || !isShow) {
+                if (layerType != LayerType.none && layerType != layer) {
                     continue;
                 }
                 foreach (JgShape shape in LayerTypeToShapeList(layer)) {
