@@ -1290,7 +1290,7 @@ namespace fenvovo
       }
 
       // 作図中の透明図形を作成して、マウス押下時処理を実行
-      UpdateShapeForMake(JgScale.MmToPixel(x, true), JgScale.MmToPixel(y, true));
+      UpdateShapeForMake(JgScale.MmToPixel(x, true), JgScale.MmToPixel(y, false));
 
     }
 
