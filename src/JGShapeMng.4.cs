@@ -755,6 +755,37 @@ namespace fenvovo
             return RetFlg;
         }
 
+        /// <summary>
+        /// 角度を0～360°に変換する
+        /// </summary>
+        /// <param name="deg">Degrees, for example the -180 to 180 of CulcRadian converted</param>
+        /// <param name="ret">The same direction in [0, 360): -90 gives 270, 360 gives 0</param>
+        internal static void AngleCnv(double deg, out double ret)
+        {
+            ret = deg % 360;
+            if (ret < 0) ret += 360;
+            // A tiny negative value plus 360 rounds to 360 itself, which is the direction of 0.
+            if (ret >= 360) ret -= 360;
+        }
+
+        /// <summary>
+        /// 角度が円弧の範囲内か判定する
+        /// </summary>
+        /// <returns>true when deg lies on the sweep from degStart to degEnd, both ends included</returns>
+        internal static bool CheckAreaAngle(double degStart, double degEnd, bool isClockWise, double deg)
+        {
+            // Clockwise is the sense GetArcIsClockWise reports: on the canvas (y down) the angle
+            // grows along a clockwise arc. So 350 to 10 clockwise passes 0, and 10 to 350
+            // clockwise covers everything but the 20 degrees around 0.
+            double sweep, offset;
+            AngleCnv(isClockWise ? degEnd - degStart : degStart - degEnd, out sweep);
+            AngleCnv(isClockWise ? deg - degStart : degStart - deg, out offset);
+            // The margin keeps an end whose angle comes out a hair past it, or just below 360
+            // instead of 0, on the arc.
+            const double margin = 1e-7;
+            return offset <= sweep + margin || 360 - offset <= margin;
+        }
+
         private int GetPathStartIndex(JgShape shape)
         {
             List<JgShape> src_list = jgShapeList;

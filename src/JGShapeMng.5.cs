@@ -369,6 +369,40 @@ namespace fenvovo
 			return false;
 		}
 
+		// ----------------------------------------------------------
+		/// <summary>
+		/// パスグループ内の前の図形を取得
+		/// </summary>
+		/// <returns>false at the head of the group; prev is then left as it was</returns>
+		// ----------------------------------------------------------
+		private bool GetPrevPath(JgShape shape, ref JgShape prev)
+		// ----------------------------------------------------------
+		{
+			// The rule of GetPathStartIndex: a shape joined on its start side follows the shape
+			// before it in the main list.
+			int index = jgShapeList.IndexOf(shape);
+			if (index <= 0 || !shape.IsConnectStartSide) return false;
+			prev = jgShapeList[index - 1];
+			return true;
+		}
+
+		// ----------------------------------------------------------
+		/// <summary>
+		/// パスグループ内の次の図形を取得
+		/// </summary>
+		/// <returns>false at the tail of the group; next is then left as it was</returns>
+		// ----------------------------------------------------------
+		private bool GetNextPath(JgShape shape, ref JgShape next)
+		// ----------------------------------------------------------
+		{
+			// The rule of GetPathEndIndex: a shape joined on its end side goes on to the shape
+			// after it.
+			int index = jgShapeList.IndexOf(shape);
+			if (index < 0 || index + 1 >= jgShapeList.Count || !shape.IsConnectEndSide) return false;
+			next = jgShapeList[index + 1];
+			return true;
+		}
+
 		// ----------------------------------------------------
 		/// <summary>
 		/// 線＆線干渉チェック、パスグループ含む
@@ -778,6 +812,79 @@ namespace fenvovo
 				}
 			}
 			return false;
+		}
+
+		// ----------------------------------------------------
+		/// <summary>
+		/// 線分同士の干渉チェック
+		/// </summary>
+		/// <returns>true when segment a1-a2 and segment b1-b2 cross, touch or overlap</returns>
+		// ----------------------------------------------------
+		internal static bool WarningChkRectContainsLine(double a1x, double a1y, double a2x, double a2y, double b1x, double b1y, double b2x, double b2y)
+		// ----------------------------------------------------
+		{
+			// IsCrossLines misses parallel segments, so overlapping ones are caught by an end point
+			// lying on the other segment.
+			return JgMath.IsCrossLines(a1x, a1y, a2x, a2y, b1x, b1y, b2x, b2y)
+				|| WarningChkIsCrossLines(a1x, a1y, a2x, a2y, b1x, b1y) || WarningChkIsCrossLines(a1x, a1y, a2x, a2y, b2x, b2y)
+				|| WarningChkIsCrossLines(b1x, b1y, b2x, b2y, a1x, a1y) || WarningChkIsCrossLines(b1x, b1y, b2x, b2y, a2x, a2y);
+		}
+
+		// ----------------------------------------------------
+		/// <summary>
+		/// 線分のオフセット幅と円の干渉チェック
+		/// </summary>
+		/// <returns>true when the circle (cx, cy, r) passes within half the tool size of segment x1-x2</returns>
+		// ----------------------------------------------------
+		internal static bool WarningChkRectContainsEllipse(double x1, double y1, double x2, double y2, double cx, double cy, double r)
+		// ----------------------------------------------------
+		{
+			double half = ProjectMng.ToolSize / 2;
+			double dx = x2 - x1;
+			double dy = y2 - y1;
+			double lengthSquared = dx * dx + dy * dy;
+			// The point of the segment nearest the centre: the foot of the perpendicular, held
+			// between the two ends.
+			double t = (lengthSquared > 0) ? Math.Max(0, Math.Min(1, ((cx - x1) * dx + (cy - y1) * dy) / lengthSquared)) : 0;
+			double nearest = JgMath.CulcDist(cx, cy, x1 + t * dx, y1 + t * dy, false);
+			double farthest = Math.Max(JgMath.CulcDist(cx, cy, x1, y1, false), JgMath.CulcDist(cx, cy, x2, y2, false));
+			// The segment's distances from the centre run from nearest to farthest, so the band
+			// meets the circle line when one of them is within half the tool size of r. A segment
+			// deep inside a large circle stays clear of it.
+			return nearest <= r + half && farthest >= r - half;
+		}
+
+		// ----------------------------------------------------
+		/// <summary>
+		/// オフセット幅の矩形と円弧の干渉チェック
+		/// </summary>
+		/// <returns>true when the arc a1 (start), a2 (end), a3 (middle) around (cx, cy) meets the
+		/// rectangle whose long sides are l1-l2 and r1-r2, l1 and r1 being the start corners</returns>
+		// ----------------------------------------------------
+		internal static bool WarningChkRectContainsArc(double l1x, double l1y, double l2x, double l2y, double r1x, double r1y, double r2x, double r2y,
+			double cx, double cy, double a1x, double a1y, double a2x, double a2y, double a3x, double a3y)
+		// ----------------------------------------------------
+		{
+			double radius = JgMath.CulcDist(cx, cy, a1x, a1y, false);
+			double degStart = AngleAroundCenter(cx, cy, a1x, a1y);
+			double degEnd = AngleAroundCenter(cx, cy, a2x, a2y);
+			bool isClockWise = GetClockWise(degStart, degEnd, AngleAroundCenter(cx, cy, a3x, a3y));
+			// The two long sides, then the start and the end side.
+			double[] sides = { l1x, l1y, l2x, l2y, r1x, r1y, r2x, r2y, l1x, l1y, r1x, r1y, l2x, l2y, r2x, r2y };
+			for (int i = 0; i < sides.Length; i += 4)
+			{
+				double x1 = 0, y1 = 0, x2 = 0, y2 = 0;
+				// The crossings are those of the whole circle and the whole line, so each counts only
+				// on the side and on the arc's sweep.
+				if (!JgMath.CulcCrossPointLineAndArc(sides[i], sides[i + 1], sides[i + 2], sides[i + 3], cx, cy, radius, ref x1, ref y1, ref x2, ref y2)) continue;
+				if (WarningChkIsCrossLines(sides[i], sides[i + 1], sides[i + 2], sides[i + 3], x1, y1) && CheckAngleLineAndArc(cx, cy, x1, y1, degStart, degEnd, isClockWise)) return true;
+				if (WarningChkIsCrossLines(sides[i], sides[i + 1], sides[i + 2], sides[i + 3], x2, y2) && CheckAngleLineAndArc(cx, cy, x2, y2, degStart, degEnd, isClockWise)) return true;
+			}
+			// An arc that crosses no side lies wholly inside or wholly outside; its start tells which.
+			double ux = l2x - l1x, uy = l2y - l1y, vx = r1x - l1x, vy = r1y - l1y;
+			double along = (a1x - l1x) * ux + (a1y - l1y) * uy;
+			double across = (a1x - l1x) * vx + (a1y - l1y) * vy;
+			return 0 <= along && along <= ux * ux + uy * uy && 0 <= across && across <= vx * vx + vy * vy;
 		}
 	}
 }

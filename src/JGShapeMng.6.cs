@@ -113,8 +113,8 @@ namespace fenvovo
                 ret = WarningChkIsCrossLines(targetshape.Pt1.X, targetshape.Pt1.Y, targetshape.Pt2.X, targetshape.Pt2.Y, CrossX11, CrossY11);
                 if (ret)
                 {
-                    // The angle check receives the start and middle angles with the direction, not
-                    // the end angle.
+                    // Mangle is the end angle: CulcOffsetPointArc returns start, end, middle, so Lr1 is
+                    // the offset end point and Sl1Pt2 the offset middle point.
                     ret = CheckAngleLineAndArc(cX, Cy, CrossX11, CrossY11, Sangle, Mangle, ClockWise);
                     //図面図形線と円が交差しているか
                     if (ret)
@@ -857,6 +857,147 @@ namespace fenvovo
             }
             // Neither offset circle crosses the segment and its start point lies outside the band.
             return false;
+        }
+
+        /// <summary>
+        /// オフセット楕円と弧 グループ外警告チェック
+        /// </summary>
+        /// <param name="chkshape">チェック図形 xml</param>
+        /// <param name="targetshape">対象図形 xml</param>
+        private bool WarningOffsetllipseAndArcOtherGrp(JgShape chkshape, JgShape targetshape)
+        {
+            // As in the ellipse-versus-line test, the checked ellipse is a circle around
+            // ToolOffsetPt3 through ToolOffsetPt1, and its band reaches half the tool size inside
+            // and outside it. The target arc is taken from its drawn points Pt1 (start), Pt2 (end)
+            // and Pt3 (middle).
+            double cX = chkshape.ToolOffsetPt3.X;
+            double Cy = chkshape.ToolOffsetPt3.Y;
+            double Radius = JgMath.CulcDist(cX, Cy, chkshape.ToolOffsetPt1.X, chkshape.ToolOffsetPt1.Y, true);
+            double Pt2Tempx = 0, Pt2Tempy = 0;
+            if (!JgMath.CenterFrom3pt(targetshape.Pt1.X, targetshape.Pt1.Y, targetshape.Pt2.X, targetshape.Pt2.Y, targetshape.Pt3.X, targetshape.Pt3.Y, ref Pt2Tempx, ref Pt2Tempy)) return false;
+            double Radius4 = JgMath.CulcDist(Pt2Tempx, Pt2Tempy, targetshape.Pt1.X, targetshape.Pt1.Y, true);
+
+            // A crossing of the target circle with either edge of the band counts when it lies on
+            // the arc's sweep. Concentric circles have no single crossing; the test below decides.
+            foreach (double edge in new[] { Radius - ProjectMng.ToolSize / 2, Radius + ProjectMng.ToolSize / 2 })
+            {
+                double Crossx1 = 0, Crossy1 = 0, CrossX1 = 0, CrossY1 = 0;
+                if (edge <= 0 || (cX == Pt2Tempx && Cy == Pt2Tempy)) continue;
+                if (JgMath.CulcCrossPointArcAndArc(cX, Cy, Pt2Tempx, Pt2Tempy, edge, Radius4, ref Crossx1, ref Crossy1, ref CrossX1, ref CrossY1) &&
+                    (ChkPointAngle(targetshape.Pt1.X, targetshape.Pt1.Y, targetshape.Pt2.X, targetshape.Pt2.Y, targetshape.Pt3.X, targetshape.Pt3.Y, Crossx1, Crossy1) ||
+                     ChkPointAngle(targetshape.Pt1.X, targetshape.Pt1.Y, targetshape.Pt2.X, targetshape.Pt2.Y, targetshape.Pt3.X, targetshape.Pt3.Y, CrossX1, CrossY1)))
+                {
+                    return true;
+                }
+            }
+            // An arc that crosses neither edge lies wholly inside or wholly outside the band; its
+            // start point tells which.
+            double TargetDist = JgMath.CulcDist(cX, Cy, targetshape.Pt1.X, targetshape.Pt1.Y, true);
+            return TargetDist <= Radius + ProjectMng.ToolSize / 2 && TargetDist >= Radius - ProjectMng.ToolSize / 2;
+        }
+
+        /// <summary>
+        /// オフセット楕円と楕円 グループ外警告チェック
+        /// </summary>
+        /// <param name="chkshape">チェック図形 xml</param>
+        /// <param name="targetshape">対象図形 xml</param>
+        private bool WarningOffsetllipseAndellipseOtherGrp(JgShape chkshape, JgShape targetshape)
+        {
+            // The checked ellipse is a circle around ToolOffsetPt3 through ToolOffsetPt1; the
+            // target is the circle on the diameter Pt1-Pt2, as in the siblings. The target's points
+            // lie from |d - Radius5| to d + Radius5 from the checked centre, d being the distance of
+            // the centres, and it meets the band when that range overlaps Radius +- half the tool.
+            double Radius = JgMath.CulcDist(chkshape.ToolOffsetPt3.X, chkshape.ToolOffsetPt3.Y, chkshape.ToolOffsetPt1.X, chkshape.ToolOffsetPt1.Y, true);
+            double Pt2Tempx = (targetshape.Pt1.X + targetshape.Pt2.X) / 2;
+            double Pt2Tempy = (targetshape.Pt1.Y + targetshape.Pt2.Y) / 2;
+            double Radius5 = JgMath.CulcDist(Pt2Tempx, Pt2Tempy, targetshape.Pt1.X, targetshape.Pt1.Y, true);
+            double d = JgMath.CulcDist(chkshape.ToolOffsetPt3.X, chkshape.ToolOffsetPt3.Y, Pt2Tempx, Pt2Tempy, true);
+            return System.Math.Abs(d - Radius5) <= Radius + ProjectMng.ToolSize / 2 && d + Radius5 >= Radius - ProjectMng.ToolSize / 2;
+        }
+        #endregion
+
+        #region 角度と線分の判定
+        // Angles are degrees around a centre in [0, 360), from CulcRadian and AngleCnv. Clockwise
+        // is the sense of GetArcIsClockWise: on the canvas (y down) the angle grows along a
+        // clockwise arc. An arc is given as start, end, middle, the order of Pt1, Pt2, Pt3 and of
+        // the outputs of CulcOffsetPointArc.
+
+        /// <summary>
+        /// 中心から見た点の角度
+        /// </summary>
+        private static double AngleAroundCenter(double cx, double cy, double x, double y)
+        {
+            double deg;
+            AngleCnv(JgMath.CulcConvertRadian2Deglee(JgMath.CulcRadian(cx, cy, x, y)), out deg);
+            return deg;
+        }
+
+        /// <summary>
+        /// 始点・終点・中点の角度から回転方向を求める
+        /// </summary>
+        /// <returns>true (clockwise) when the middle lies on the sweep by which the angle grows from start to end</returns>
+        internal static bool GetClockWise(double degStart, double degEnd, double degMiddle)
+        {
+            return CheckAreaAngle(degStart, degEnd, true, degMiddle);
+        }
+
+        /// <summary>
+        /// 点が円弧の角度範囲内か判定する
+        /// </summary>
+        /// <returns>true when (x, y), seen from (cx, cy), lies on the sweep from degStart to degEnd</returns>
+        internal static bool CheckAngleLineAndArc(double cx, double cy, double x, double y, double degStart, double degEnd, bool isClockWise)
+        {
+            return CheckAreaAngle(degStart, degEnd, isClockWise, AngleAroundCenter(cx, cy, x, y));
+        }
+
+        /// <summary>
+        /// 点が3点円弧の角度範囲内か判定する
+        /// </summary>
+        /// <returns>true when (x, y), seen from the arc's centre, lies on the sweep of the arc p1 (start), p2 (end), p3 (middle)</returns>
+        internal static bool ChkPointAngle(double p1x, double p1y, double p2x, double p2y, double p3x, double p3y, double x, double y)
+        {
+            double cx = 0, cy = 0;
+            // Points on one line, or two alike, make no arc and nothing lies on its sweep.
+            if (!JgMath.CenterFrom3pt(p1x, p1y, p2x, p2y, p3x, p3y, ref cx, ref cy)) return false;
+            double degStart = AngleAroundCenter(cx, cy, p1x, p1y);
+            double degEnd = AngleAroundCenter(cx, cy, p2x, p2y);
+            return CheckAngleLineAndArc(cx, cy, x, y, degStart, degEnd, GetClockWise(degStart, degEnd, AngleAroundCenter(cx, cy, p3x, p3y)));
+        }
+
+        /// <summary>
+        /// 同一円上の2円弧の角度範囲が重なるか判定する
+        /// </summary>
+        /// <returns>true when the arcs a and b (start, end, middle each) on one circle around (cx, cy) share a part, an end included</returns>
+        internal static bool ChkArcAndArcAngle(double a1x, double a1y, double a2x, double a2y, double a3x, double a3y,
+            double b1x, double b1y, double b2x, double b2y, double b3x, double b3y, double cx, double cy)
+        {
+            double aStart = AngleAroundCenter(cx, cy, a1x, a1y);
+            double aEnd = AngleAroundCenter(cx, cy, a2x, a2y);
+            double bStart = AngleAroundCenter(cx, cy, b1x, b1y);
+            double bEnd = AngleAroundCenter(cx, cy, b2x, b2y);
+            bool aClockWise = GetClockWise(aStart, aEnd, AngleAroundCenter(cx, cy, a3x, a3y));
+            bool bClockWise = GetClockWise(bStart, bEnd, AngleAroundCenter(cx, cy, b3x, b3y));
+            // Overlapping sweeps always put an end of one on the other.
+            return CheckAreaAngle(bStart, bEnd, bClockWise, aStart) || CheckAreaAngle(bStart, bEnd, bClockWise, aEnd) ||
+                   CheckAreaAngle(aStart, aEnd, aClockWise, bStart) || CheckAreaAngle(aStart, aEnd, aClockWise, bEnd);
+        }
+
+        /// <summary>
+        /// 点が線分上にあるか判定する
+        /// </summary>
+        /// <returns>true when (px, py) lies on the segment (x1, y1)-(x2, y2), ends included, within 0.001</returns>
+        internal static bool WarningChkIsCrossLines(double x1, double y1, double x2, double y2, double px, double py)
+        {
+            // The margin takes in crossings computed against the whole line, and points rounded to
+            // 3 decimals (up to 0.0007 off); a point beside the line or past an end is off it.
+            const double margin = 0.001;
+            double dx = x2 - x1;
+            double dy = y2 - y1;
+            double length = System.Math.Sqrt(dx * dx + dy * dy);
+            if (length == 0) return JgMath.CulcDist(x1, y1, px, py, false) <= margin;
+            double along = ((px - x1) * dx + (py - y1) * dy) / length;
+            double across = ((px - x1) * dy - (py - y1) * dx) / length;
+            return System.Math.Abs(across) <= margin && -margin <= along && along <= length + margin;
         }
         #endregion
     }
