@@ -348,17 +348,17 @@ namespace fenvovo
             }
 
             //図面図形と弧の終点側オフセット端線の交点を求める 4
-            ret = JgMath.CulcCrossPointLineAndArc(Sl1Pt3X, Sl1Pt3Y, Sl2Pt3X, Sl2Pt3Y, Pt2Tempx, Pt2Tempy, Radius4, ref Crossx1, ref Crossy1, ref CrossX1, ref CrossY1);
+            ret = JgMath.CulcCrossPointLineAndArc(Sl1Pt2X, Sl1Pt2Y, Sl2Pt2X, Sl2Pt2Y, Pt2Tempx, Pt2Tempy, Radius4, ref Crossx1, ref Crossy1, ref CrossX1, ref CrossY1);
             if (ret)
             {
-                if (WarningChkIsCrossLines(Sl1Pt3X, Sl1Pt3Y, Sl2Pt3X, Sl2Pt3Y, Crossx1, Crossy1))
+                if (WarningChkIsCrossLines(Sl1Pt2X, Sl1Pt2Y, Sl2Pt2X, Sl2Pt2Y, Crossx1, Crossy1))
                 {
                     if (ChkPointAngle(targetshape.ToolOffsetPt1.X, targetshape.ToolOffsetPt1.Y, targetshape.ToolOffsetPt2.X, targetshape.ToolOffsetPt2.Y, targetshape.ToolOffsetPt3.X, targetshape.ToolOffsetPt3.Y, Crossx1, Crossy1))
                     {
                         return true;
                     }
                 }
-                if (WarningChkIsCrossLines(Sl1Pt3X, Sl1Pt3Y, Sl2Pt3X, Sl2Pt3Y, CrossX1, CrossY1))
+                if (WarningChkIsCrossLines(Sl1Pt2X, Sl1Pt2Y, Sl2Pt2X, Sl2Pt2Y, CrossX1, CrossY1))
                 {
                     if (ChkPointAngle(targetshape.ToolOffsetPt1.X, targetshape.ToolOffsetPt1.Y, targetshape.ToolOffsetPt2.X, targetshape.ToolOffsetPt2.Y, targetshape.ToolOffsetPt3.X, targetshape.ToolOffsetPt3.Y, CrossX1, CrossY1))
                     {
@@ -523,17 +523,17 @@ namespace fenvovo
             }
 
             //図面図形と弧の終点側オフセット端線の交点を求める 4
-            ret = JgMath.CulcCrossPointLineAndArc(Sl1Pt3X, Sl1Pt3Y, Sl2Pt3X, Sl2Pt3Y, Pt2Tempx, Pt2Tempy, Radius4, ref Crossx1, ref Crossy1, ref CrossX1, ref CrossY1);
+            ret = JgMath.CulcCrossPointLineAndArc(Sl1Pt2X, Sl1Pt2Y, Sl2Pt2X, Sl2Pt2Y, Pt2Tempx, Pt2Tempy, Radius4, ref Crossx1, ref Crossy1, ref CrossX1, ref CrossY1);
             if (ret)
             {
-                if (WarningChkIsCrossLines(Sl1Pt3X, Sl1Pt3Y, Sl2Pt3X, Sl2Pt3Y, Crossx1, Crossy1))
+                if (WarningChkIsCrossLines(Sl1Pt2X, Sl1Pt2Y, Sl2Pt2X, Sl2Pt2Y, Crossx1, Crossy1))
                 {
                     if (ChkPointAngle(targetshape.Pt1.X, targetshape.Pt1.Y, targetshape.Pt2.X, targetshape.Pt2.Y, targetshape.Pt3.X, targetshape.Pt3.Y, Crossx1, Crossy1))
                     {
                         return true;
                     }
                 }
-                if (WarningChkIsCrossLines(Sl1Pt3X, Sl1Pt3Y, Sl2Pt3X, Sl2Pt3Y, CrossX1, CrossY1))
+                if (WarningChkIsCrossLines(Sl1Pt2X, Sl1Pt2Y, Sl2Pt2X, Sl2Pt2Y, CrossX1, CrossY1))
                 {
                     if (ChkPointAngle(targetshape.Pt1.X, targetshape.Pt1.Y, targetshape.Pt2.X, targetshape.Pt2.Y, targetshape.Pt3.X, targetshape.Pt3.Y, CrossX1, CrossY1))
                     {
@@ -747,14 +747,14 @@ namespace fenvovo
             }
 
             //図面図形と弧の終点側オフセット端線の交点を求める 4
-            ret = JgMath.CulcCrossPointLineAndArc(Sl1Pt3X, Sl1Pt3Y, Sl2Pt3X, Sl2Pt3Y, Pt2Tempx, Pt2Tempy, Radius5, ref Crossx1, ref Crossy1, ref CrossX1, ref CrossY1);
+            ret = JgMath.CulcCrossPointLineAndArc(Sl1Pt2X, Sl1Pt2Y, Sl2Pt2X, Sl2Pt2Y, Pt2Tempx, Pt2Tempy, Radius5, ref Crossx1, ref Crossy1, ref CrossX1, ref CrossY1);
             if (ret)
             {
-                if (WarningChkIsCrossLines(Sl1Pt3X, Sl1Pt3Y, Sl2Pt3X, Sl2Pt3Y, Crossx1, Crossy1))
+                if (WarningChkIsCrossLines(Sl1Pt2X, Sl1Pt2Y, Sl2Pt2X, Sl2Pt2Y, Crossx1, Crossy1))
                 {
                     return true;
                 }
-                if (WarningChkIsCrossLines(Sl1Pt3X, Sl1Pt3Y, Sl2Pt3X, Sl2Pt3Y, CrossX1, CrossY1))
+                if (WarningChkIsCrossLines(Sl1Pt2X, Sl1Pt2Y, Sl2Pt2X, Sl2Pt2Y, CrossX1, CrossY1))
                 {
                     return true;
                 }
