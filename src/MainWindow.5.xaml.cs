@@ -314,6 +314,8 @@ namespace fenvovo
                 this.CaptureMouse();
                 this.Cursor = Cursors.Wait;
                 ProjectMng.OpenProjectData(path, shapeMng);
+                SyncMakePointType();
+                SyncGridIntervalSnap();
                 // A project may have no background image; the load is skipped when no path was
                 // stored.
                 if (ProjectMng.BkImagePath != null)

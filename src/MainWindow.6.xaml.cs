@@ -151,7 +151,7 @@ namespace fenvovo
         internal System.Windows.Controls.Image renderImageMove;
         internal Canvas edit_Canvas;
         /// <summary>
-        /// menu1 is added last in PreviewGrid. With no row or column set, it sits above the other
+        /// menu1 is added last in PreviewGrid and collapsed, so it covers none of the other
         /// children.
         /// </summary>
         internal Menu menu1;
@@ -393,7 +393,13 @@ namespace fenvovo
             tblZoom = new TextBlock();
             statusBar1.Items.Add(tblZoom);
 
+            // A 40 px row and column hold the rulers and the origin label, as RulerMng and
+            // RootLabel draw them; the editing area takes the rest.
             PreviewGrid = new Grid();
+            PreviewGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(40) });
+            PreviewGrid.RowDefinitions.Add(new RowDefinition());
+            PreviewGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(40) });
+            PreviewGrid.ColumnDefinitions.Add(new ColumnDefinition());
             DockMain.Children.Add(PreviewGrid);
 
             label_area = new Grid();
@@ -402,14 +408,20 @@ namespace fenvovo
             label_area.Children.Add(LabelImage);
 
             ruler_x = new Grid();
+            Grid.SetColumn(ruler_x, 1);
             PreviewGrid.Children.Add(ruler_x);
             ruler_y = new Grid();
+            Grid.SetRow(ruler_y, 1);
             PreviewGrid.Children.Add(ruler_y);
 
             Grid_Preview = new Grid();
+            Grid.SetRow(Grid_Preview, 1);
+            Grid.SetColumn(Grid_Preview, 1);
             PreviewGrid.Children.Add(Grid_Preview);
 
             editScrollViewer = new ScrollViewer();
+            editScrollViewer.HorizontalScrollBarVisibility = ScrollBarVisibility.Auto;
+            editScrollViewer.VerticalScrollBarVisibility = ScrollBarVisibility.Auto;
             editScrollViewer.ScrollChanged += editScrollViewer_ScrollChanged;
             editScrollViewer.SizeChanged += editScrollViewer_SizeChanged;
             editScrollViewer.KeyDown += editScrollViewe_KeyDown;
@@ -447,6 +459,7 @@ namespace fenvovo
             Bk_Preview.Children.Add(edit_Canvas);
 
             menu1 = new Menu();
+            menu1.Visibility = Visibility.Collapsed;
             PreviewGrid.Children.Add(menu1);
         }
 

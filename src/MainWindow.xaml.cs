@@ -179,6 +179,15 @@ namespace fenvovo
 
                 this.editScrollViewer.Focus();
 
+                // The toggles and the title show the state the settings start with; before this
+                // only a click or a peer sync set them.
+                UpdateEditLayerControl();
+                UpdateEditShapeControl(AppSettings.ActiveEditMode);
+                SyncMakePointType();
+                SyncGridIntervalSnap();
+                btShowMain.IsChecked = mnuShowMain.IsChecked = MainWindow.IsShowMain;
+                this.Title = Properties.Resources.WindowTitle;
+
                 // A project given on the command line is opened only after every manager has been
                 // built, because opening it draws into them.
                 if (App.paramPath != null)
