@@ -251,91 +251,91 @@ namespace fenvovo
             DockMain.Children.Add(menuMain);
 
             mnuFile = AddMenuItem(menuMain, null, nameof(Properties.Resources.MenuFile));
-            AddMenuItem(mnuFile, createNew);
-            AddMenuItem(mnuFile, open);
-            AddMenuItem(mnuFile, save);
-            AddMenuItem(mnuFile, saveAs);
-            AddMenuItem(mnuFile, jcsImport);
-            AddMenuItem(mnuFile, jcsExport);
-            mnuDxfImport = AddMenuItem(mnuFile, dxfImport);
-            mnuGerberImport = AddMenuItem(mnuFile, gerberImport);
-            mnuClearImport = AddMenuItem(mnuFile, clearImport);
-            mnuImageSetteings = AddMenuItem(mnuFile, bkImageSettings);
-            mnuClearBkImage = AddMenuItem(mnuFile, clearBkImage);
-            mnuPageSettings = AddMenuItem(mnuFile, pageSettings);
-            AddMenuItem(mnuFile, jrcSync);
-            mnuExit = AddMenuItem(mnuFile, close);
+            AddMenuItem(mnuFile, createNew, nameof(Properties.Resources.MenuCreate));
+            AddMenuItem(mnuFile, open, nameof(Properties.Resources.MenuOpen));
+            AddMenuItem(mnuFile, save, nameof(Properties.Resources.MenuSave));
+            AddMenuItem(mnuFile, saveAs, nameof(Properties.Resources.MenuSaveAs));
+            AddMenuItem(mnuFile, jcsImport, nameof(Properties.Resources.MenuJcsImport));
+            AddMenuItem(mnuFile, jcsExport, nameof(Properties.Resources.MenuJcsExport));
+            mnuDxfImport = AddMenuItem(mnuFile, dxfImport, nameof(Properties.Resources.MenuDxfImport));
+            mnuGerberImport = AddMenuItem(mnuFile, gerberImport, nameof(Properties.Resources.MenuGerberImport));
+            mnuClearImport = AddMenuItem(mnuFile, clearImport, nameof(Properties.Resources.MenuClearImport));
+            mnuImageSetteings = AddMenuItem(mnuFile, bkImageSettings, nameof(Properties.Resources.MenuImageSettings));
+            mnuClearBkImage = AddMenuItem(mnuFile, clearBkImage, nameof(Properties.Resources.MenuClearBkImage));
+            mnuPageSettings = AddMenuItem(mnuFile, pageSettings, nameof(Properties.Resources.MenuPageSettings));
+            AddMenuItem(mnuFile, jrcSync, nameof(Properties.Resources.MenuJRCSync));
+            mnuExit = AddMenuItem(mnuFile, close, nameof(Properties.Resources.MenuExit));
 
             mnuEdit = AddMenuItem(menuMain, null, nameof(Properties.Resources.MenuEdit));
-            mnuCut = AddMenuItem(mnuEdit, cut);
-            mnuCopy = AddMenuItem(mnuEdit, copy);
-            mnuPaste = AddMenuItem(mnuEdit, paste);
-            mnuDelete = AddMenuItem(mnuEdit, delete);
-            mnuUndo = AddMenuItem(mnuEdit, undo);
-            mnuRedo = AddMenuItem(mnuEdit, redo);
-            mnuSelectAll = AddMenuItem(mnuEdit, selectAll);
+            mnuCut = AddMenuItem(mnuEdit, cut, nameof(Properties.Resources.MenuCut));
+            mnuCopy = AddMenuItem(mnuEdit, copy, nameof(Properties.Resources.MenuCopy));
+            mnuPaste = AddMenuItem(mnuEdit, paste, nameof(Properties.Resources.MenuPaste));
+            mnuDelete = AddMenuItem(mnuEdit, delete, nameof(Properties.Resources.MenuDelete));
+            mnuUndo = AddMenuItem(mnuEdit, undo, nameof(Properties.Resources.MenuUndo));
+            mnuRedo = AddMenuItem(mnuEdit, redo, nameof(Properties.Resources.MenuRedo));
+            mnuSelectAll = AddMenuItem(mnuEdit, selectAll, nameof(Properties.Resources.MenuSelectAll));
 
             mnuView = AddMenuItem(menuMain, null, nameof(Properties.Resources.MenuView));
-            mnuZoomIn = AddMenuItem(mnuView, zoomIn);
-            mnuZoomOut = AddMenuItem(mnuView, zoomOut);
-            mnuZoom50 = AddMenuItem(mnuView, zoom50);
-            mnuZoom75 = AddMenuItem(mnuView, zoom75);
-            mnuZoom100 = AddMenuItem(mnuView, zoom100);
-            mnuZoom150 = AddMenuItem(mnuView, zoom150);
-            mnuZoom200 = AddMenuItem(mnuView, zoom200);
-            mnuZoom400 = AddMenuItem(mnuView, zoom400);
-            mnuZoomFit = AddMenuItem(mnuView, zoomFit);
-            mnuZoom = AddMenuItem(mnuView, zoomDlg);
-            mnuShowGrid = AddMenuItem(mnuView, showGrid);
-            mnuGridIntervalSnap = AddMenuItem(mnuView, gridIntervalSnap);
-            MenuGridIntervalSettings = AddMenuItem(mnuView, gridIntervalSettings);
-            mnuShowMain = AddMenuItem(mnuView, showMain);
-            mnuShowSupport = AddMenuItem(mnuView, showSupport);
-            mnuShowImport = AddMenuItem(mnuView, showImport);
-            mnuShowOffline = AddMenuItem(mnuView, showOffline);
-            mnuShowPointNo = AddMenuItem(mnuView, showPointNo);
-            mnuToolSetting = AddMenuItem(mnuView, toolSetting);
+            mnuZoomIn = AddMenuItem(mnuView, zoomIn, nameof(Properties.Resources.MenuZoomIn));
+            mnuZoomOut = AddMenuItem(mnuView, zoomOut, nameof(Properties.Resources.MenuZoomOut));
+            mnuZoom50 = AddMenuItem(mnuView, zoom50, nameof(Properties.Resources.MenuZoom50));
+            mnuZoom75 = AddMenuItem(mnuView, zoom75, nameof(Properties.Resources.MenuZoom75));
+            mnuZoom100 = AddMenuItem(mnuView, zoom100, nameof(Properties.Resources.MenuZoom100));
+            mnuZoom150 = AddMenuItem(mnuView, zoom150, nameof(Properties.Resources.MenuZoom150));
+            mnuZoom200 = AddMenuItem(mnuView, zoom200, nameof(Properties.Resources.MenuZoom200));
+            mnuZoom400 = AddMenuItem(mnuView, zoom400, nameof(Properties.Resources.MenuZoom400));
+            mnuZoomFit = AddMenuItem(mnuView, zoomFit, nameof(Properties.Resources.MenuZoomFit));
+            mnuZoom = AddMenuItem(mnuView, zoomDlg, nameof(Properties.Resources.MenuZoom));
+            mnuShowGrid = AddMenuItem(mnuView, showGrid, nameof(Properties.Resources.MenuShowGrid));
+            mnuGridIntervalSnap = AddMenuItem(mnuView, gridIntervalSnap, nameof(Properties.Resources.MenuGridIntervalSnap));
+            MenuGridIntervalSettings = AddMenuItem(mnuView, gridIntervalSettings, nameof(Properties.Resources.MenuGridIntervalSettings));
+            mnuShowMain = AddMenuItem(mnuView, showMain, nameof(Properties.Resources.MenuShowMain));
+            mnuShowSupport = AddMenuItem(mnuView, showSupport, nameof(Properties.Resources.MenuShowSupport));
+            mnuShowImport = AddMenuItem(mnuView, showImport, nameof(Properties.Resources.MenuShowImport));
+            mnuShowOffline = AddMenuItem(mnuView, showOffline, nameof(Properties.Resources.MenuShowOffline));
+            mnuShowPointNo = AddMenuItem(mnuView, showPointNo, nameof(Properties.Resources.MenuShowPointNo));
+            mnuToolSetting = AddMenuItem(mnuView, toolSetting, nameof(Properties.Resources.MenuToolSetting));
 
             mnuObj = AddMenuItem(menuMain, null, nameof(Properties.Resources.MenuObj));
-            mnuEnableMain = AddMenuItem(mnuObj, enableMain);
-            mnuEnableSupport = AddMenuItem(mnuObj, enableSupport);
+            mnuEnableMain = AddMenuItem(mnuObj, enableMain, nameof(Properties.Resources.MenuEnableMain));
+            mnuEnableSupport = AddMenuItem(mnuObj, enableSupport, nameof(Properties.Resources.MenuEnableSupport));
             mnuPassingPoint = AddMenuItem(mnuObj, null, nameof(Properties.Resources.MenuMakePointType));
-            mnuMakePassingPoint = AddMenuItem(mnuPassingPoint, makePassingPoint);
-            mnuMakeStopPoint = AddMenuItem(mnuPassingPoint, makeStopPoint);
-            mnuArrow = AddMenuItem(mnuObj, arrow);
-            mnuPoint = AddMenuItem(mnuObj, point);
-            mnuLine = AddMenuItem(mnuObj, line);
-            mnuEllipse = AddMenuItem(mnuObj, ellipse);
-            mnuEllipse2 = AddMenuItem(mnuObj, ellipse2);
-            mnuArc = AddMenuItem(mnuObj, arc);
-            mnuAutoArc = AddMenuItem(mnuObj, autoArc);
-            mnuChangeToPassingPoint = AddMenuItem(mnuObj, changeToPassingPoint);
-            mnuChangeToStopPoint = AddMenuItem(mnuObj, changeToStopPoint);
-            mnuOrder = AddMenuItem(mnuObj, order);
-            mnuToolOffset = AddMenuItem(mnuObj, toolOffset);
-            mnuReverse = AddMenuItem(mnuObj, reverse);
-            mnuPrevShape = AddMenuItem(mnuObj, shapeSelPrev);
-            mnuNextShape = AddMenuItem(mnuObj, shapeSelNext);
-            mnuShapeProperty = AddMenuItem(mnuObj, propertyDlg);
+            mnuMakePassingPoint = AddMenuItem(mnuPassingPoint, makePassingPoint, nameof(Properties.Resources.MenuMakePassingPoint));
+            mnuMakeStopPoint = AddMenuItem(mnuPassingPoint, makeStopPoint, nameof(Properties.Resources.MenuMakeStopPoint));
+            mnuArrow = AddMenuItem(mnuObj, arrow, nameof(Properties.Resources.MenuArrow));
+            mnuPoint = AddMenuItem(mnuObj, point, nameof(Properties.Resources.MenuPoint));
+            mnuLine = AddMenuItem(mnuObj, line, nameof(Properties.Resources.MenuLine));
+            mnuEllipse = AddMenuItem(mnuObj, ellipse, nameof(Properties.Resources.MenuEllipse));
+            mnuEllipse2 = AddMenuItem(mnuObj, ellipse2, nameof(Properties.Resources.MenuEllipse2));
+            mnuArc = AddMenuItem(mnuObj, arc, nameof(Properties.Resources.MenuArc));
+            mnuAutoArc = AddMenuItem(mnuObj, autoArc, nameof(Properties.Resources.MenuAutoArc));
+            mnuChangeToPassingPoint = AddMenuItem(mnuObj, changeToPassingPoint, nameof(Properties.Resources.MenuChangeToPassingPoint));
+            mnuChangeToStopPoint = AddMenuItem(mnuObj, changeToStopPoint, nameof(Properties.Resources.MenuChangeToStopPoint));
+            mnuOrder = AddMenuItem(mnuObj, order, nameof(Properties.Resources.MenuOrder));
+            mnuToolOffset = AddMenuItem(mnuObj, toolOffset, nameof(Properties.Resources.MenuToolOffset));
+            mnuReverse = AddMenuItem(mnuObj, reverse, nameof(Properties.Resources.MenuReverse));
+            mnuPrevShape = AddMenuItem(mnuObj, shapeSelPrev, nameof(Properties.Resources.MenuPrevShape));
+            mnuNextShape = AddMenuItem(mnuObj, shapeSelNext, nameof(Properties.Resources.MenuNextShape));
+            mnuShapeProperty = AddMenuItem(mnuObj, propertyDlg, nameof(Properties.Resources.MenuShapeProperty));
 
             mnuTool = AddMenuItem(menuMain, null, nameof(Properties.Resources.MenuTool));
-            mnuShapeCreate = AddMenuItem(mnuTool, shapeCreate);
-            mnuShapeModify = AddMenuItem(mnuTool, shapeModify);
-            mnuShapeMove = AddMenuItem(mnuTool, shapeMove);
-            mnuBulkSettingRAxis = AddMenuItem(mnuTool, bulkSettingRAxis);
-            mnuChangePoints = AddMenuItem(mnuTool, changePoints);
-            mnuAutoConnect = AddMenuItem(mnuTool, autoConnect);
-            mnuImportAutoConnect = AddMenuItem(mnuTool, importAutoConnect);
-            mnuSortByDirection = AddMenuItem(mnuTool, sortByDirection);
-            mnuShapeEllipseCreateByRadius = AddMenuItem(mnuTool, ellipseCreateByRadius);
-            mnuShapeEllipseCreateMiddle = AddMenuItem(mnuTool, ellipseCreateMiddle);
-            mnuShapePointCreateCenter = AddMenuItem(mnuTool, pointCreateCenter);
-            mnuShapeLineCreateCenter = AddMenuItem(mnuTool, lineCreateCenter);
-            AddMenuItem(mnuTool, changeLanguage);
+            mnuShapeCreate = AddMenuItem(mnuTool, shapeCreate, nameof(Properties.Resources.MenuShapeCreate));
+            mnuShapeModify = AddMenuItem(mnuTool, shapeModify, nameof(Properties.Resources.MenuShapeModify));
+            mnuShapeMove = AddMenuItem(mnuTool, shapeMove, nameof(Properties.Resources.MenuShapeMove));
+            mnuBulkSettingRAxis = AddMenuItem(mnuTool, bulkSettingRAxis, nameof(Properties.Resources.MenuBulkSettingRAxis));
+            mnuChangePoints = AddMenuItem(mnuTool, changePoints, nameof(Properties.Resources.MenuChangePoints));
+            mnuAutoConnect = AddMenuItem(mnuTool, autoConnect, nameof(Properties.Resources.MenuAutoConnect));
+            mnuImportAutoConnect = AddMenuItem(mnuTool, importAutoConnect, nameof(Properties.Resources.MenuImportAutoConnect));
+            mnuSortByDirection = AddMenuItem(mnuTool, sortByDirection, nameof(Properties.Resources.MenuSortByDirection));
+            mnuShapeEllipseCreateByRadius = AddMenuItem(mnuTool, ellipseCreateByRadius, nameof(Properties.Resources.MenuEllipseCreateRadius));
+            mnuShapeEllipseCreateMiddle = AddMenuItem(mnuTool, ellipseCreateMiddle, nameof(Properties.Resources.MenuEllipseCreateMiddle));
+            mnuShapePointCreateCenter = AddMenuItem(mnuTool, pointCreateCenter, nameof(Properties.Resources.MenuPointCreateCenter));
+            mnuShapeLineCreateCenter = AddMenuItem(mnuTool, lineCreateCenter, nameof(Properties.Resources.MenuLineCreateCenter));
+            AddMenuItem(mnuTool, changeLanguage, nameof(Properties.Resources.MenuLanguage));
 
             MenuItem mnuHelp = AddMenuItem(menuMain, null, nameof(Properties.Resources.MenuHelp));
-            AddMenuItem(mnuHelp, help);
-            AddMenuItem(mnuHelp, appInfo);
+            AddMenuItem(mnuHelp, help, nameof(Properties.Resources.MenuHelpSub));
+            AddMenuItem(mnuHelp, appInfo, nameof(Properties.Resources.MenuAbout));
 
             toolBarTray1 = new ToolBarTray();
             DockPanel.SetDock(toolBarTray1, Dock.Top);
@@ -343,45 +343,45 @@ namespace fenvovo
 
             toolBarMain = new ToolBar();
             toolBarTray1.ToolBars.Add(toolBarMain);
-            btPageSettings = AddToolButton<Button>(toolBarMain, pageSettings);
-            btCut = AddToolButton<Button>(toolBarMain, cut);
-            btCopy = AddToolButton<Button>(toolBarMain, copy);
-            btPaste = AddToolButton<Button>(toolBarMain, paste);
-            btDelete = AddToolButton<Button>(toolBarMain, delete);
-            btUndo = AddToolButton<Button>(toolBarMain, undo);
-            btRedo = AddToolButton<Button>(toolBarMain, redo);
-            btZoomIn = AddToolButton<Button>(toolBarMain, zoomIn);
-            btZoomOut = AddToolButton<Button>(toolBarMain, zoomOut);
-            btZoom = AddToolButton<Button>(toolBarMain, zoomDlg);
-            btShowGrid = AddToolButton<ToggleButton>(toolBarMain, showGrid);
-            btGridIntervalSnap = AddToolButton<ToggleButton>(toolBarMain, gridIntervalSnap);
-            btShowMain = AddToolButton<ToggleButton>(toolBarMain, showMain);
-            btShowSupport = AddToolButton<ToggleButton>(toolBarMain, showSupport);
-            btShowImport = AddToolButton<ToggleButton>(toolBarMain, showImport);
-            btShowOffline = AddToolButton<ToggleButton>(toolBarMain, showOffline);
+            btPageSettings = AddToolButton<Button>(toolBarMain, pageSettings, nameof(Properties.Resources.ButtonPageSettings));
+            btCut = AddToolButton<Button>(toolBarMain, cut, nameof(Properties.Resources.ButtonCut));
+            btCopy = AddToolButton<Button>(toolBarMain, copy, nameof(Properties.Resources.ButtonCopy));
+            btPaste = AddToolButton<Button>(toolBarMain, paste, nameof(Properties.Resources.ButtonPaste));
+            btDelete = AddToolButton<Button>(toolBarMain, delete, nameof(Properties.Resources.ButtonDelete));
+            btUndo = AddToolButton<Button>(toolBarMain, undo, nameof(Properties.Resources.ButtonUndo));
+            btRedo = AddToolButton<Button>(toolBarMain, redo, nameof(Properties.Resources.ButtonRedo));
+            btZoomIn = AddToolButton<Button>(toolBarMain, zoomIn, nameof(Properties.Resources.ButtonZoomIn));
+            btZoomOut = AddToolButton<Button>(toolBarMain, zoomOut, nameof(Properties.Resources.ButtonZoomOut));
+            btZoom = AddToolButton<Button>(toolBarMain, zoomDlg, nameof(Properties.Resources.ButtonZoom));
+            btShowGrid = AddToolButton<ToggleButton>(toolBarMain, showGrid, nameof(Properties.Resources.ButtonShowGrid));
+            btGridIntervalSnap = AddToolButton<ToggleButton>(toolBarMain, gridIntervalSnap, nameof(Properties.Resources.ButtonGridIntervalSnap));
+            btShowMain = AddToolButton<ToggleButton>(toolBarMain, showMain, nameof(Properties.Resources.ButtonShowMain));
+            btShowSupport = AddToolButton<ToggleButton>(toolBarMain, showSupport, nameof(Properties.Resources.ButtonShowSupport));
+            btShowImport = AddToolButton<ToggleButton>(toolBarMain, showImport, nameof(Properties.Resources.ButtonShowImport));
+            btShowOffline = AddToolButton<ToggleButton>(toolBarMain, showOffline, nameof(Properties.Resources.ButtonShowOffline));
 
             toolBarObj = new ToolBar();
             toolBarTray1.ToolBars.Add(toolBarObj);
-            btEnableMain = AddToolButton<ToggleButton>(toolBarObj, enableMain);
-            btEnableSupport = AddToolButton<ToggleButton>(toolBarObj, enableSupport);
-            btMakePassingPoint = AddToolButton<ToggleButton>(toolBarObj, makePassingPoint);
-            btMakeStopPoint = AddToolButton<ToggleButton>(toolBarObj, makeStopPoint);
-            btArrow = AddToolButton<ToggleButton>(toolBarObj, arrow);
-            btPoint = AddToolButton<ToggleButton>(toolBarObj, point);
-            btLine = AddToolButton<ToggleButton>(toolBarObj, line);
-            btEllipse = AddToolButton<ToggleButton>(toolBarObj, ellipse);
-            btEllipse2 = AddToolButton<ToggleButton>(toolBarObj, ellipse2);
-            btArc = AddToolButton<ToggleButton>(toolBarObj, arc);
-            btAutoArc = AddToolButton<ToggleButton>(toolBarObj, autoArc);
-            btChangeToPassingPoint = AddToolButton<ToggleButton>(toolBarObj, changeToPassingPoint);
-            btChangeToStopPoint = AddToolButton<ToggleButton>(toolBarObj, changeToStopPoint);
-            btOrder = AddToolButton<ToggleButton>(toolBarObj, order);
-            btToolOffset = AddToolButton<ToggleButton>(toolBarObj, toolOffset);
-            btImportAutoConnect = AddToolButton<Button>(toolBarObj, importAutoConnect);
-            btReverse = AddToolButton<Button>(toolBarObj, reverse);
-            btPrev = AddToolButton<Button>(toolBarObj, shapeSelPrev);
-            btNext = AddToolButton<Button>(toolBarObj, shapeSelNext);
-            btProperty = AddToolButton<Button>(toolBarObj, propertyDlg);
+            btEnableMain = AddToolButton<ToggleButton>(toolBarObj, enableMain, nameof(Properties.Resources.ButtonEnableMain));
+            btEnableSupport = AddToolButton<ToggleButton>(toolBarObj, enableSupport, nameof(Properties.Resources.ButtonEnableSupport));
+            btMakePassingPoint = AddToolButton<ToggleButton>(toolBarObj, makePassingPoint, nameof(Properties.Resources.ButtonMakePassingPoint));
+            btMakeStopPoint = AddToolButton<ToggleButton>(toolBarObj, makeStopPoint, nameof(Properties.Resources.ButtonMakeStopPoint));
+            btArrow = AddToolButton<ToggleButton>(toolBarObj, arrow, nameof(Properties.Resources.ButtonArrow));
+            btPoint = AddToolButton<ToggleButton>(toolBarObj, point, nameof(Properties.Resources.ButtonPoint));
+            btLine = AddToolButton<ToggleButton>(toolBarObj, line, nameof(Properties.Resources.ButtonLine));
+            btEllipse = AddToolButton<ToggleButton>(toolBarObj, ellipse, nameof(Properties.Resources.ButtonEllipse));
+            btEllipse2 = AddToolButton<ToggleButton>(toolBarObj, ellipse2, nameof(Properties.Resources.ButtonEllipse2));
+            btArc = AddToolButton<ToggleButton>(toolBarObj, arc, nameof(Properties.Resources.ButtonArc));
+            btAutoArc = AddToolButton<ToggleButton>(toolBarObj, autoArc, nameof(Properties.Resources.ButtonAutoArc));
+            btChangeToPassingPoint = AddToolButton<ToggleButton>(toolBarObj, changeToPassingPoint, nameof(Properties.Resources.ButtonChangeToPassingPoint));
+            btChangeToStopPoint = AddToolButton<ToggleButton>(toolBarObj, changeToStopPoint, nameof(Properties.Resources.ButtonChangeToStopPoint));
+            btOrder = AddToolButton<ToggleButton>(toolBarObj, order, nameof(Properties.Resources.ButtonOrder));
+            btToolOffset = AddToolButton<ToggleButton>(toolBarObj, toolOffset, nameof(Properties.Resources.ButtonToolOffset));
+            btImportAutoConnect = AddToolButton<Button>(toolBarObj, importAutoConnect, nameof(Properties.Resources.ButtonImportAutoConnect));
+            btReverse = AddToolButton<Button>(toolBarObj, reverse, nameof(Properties.Resources.ButtonReverse));
+            btPrev = AddToolButton<Button>(toolBarObj, shapeSelPrev, nameof(Properties.Resources.ButtonPrev));
+            btNext = AddToolButton<Button>(toolBarObj, shapeSelNext, nameof(Properties.Resources.ButtonNext));
+            btProperty = AddToolButton<Button>(toolBarObj, propertyDlg, nameof(Properties.Resources.ButtonProperty));
 
             statusBar1 = new StatusBar();
             DockPanel.SetDock(statusBar1, Dock.Bottom);
@@ -483,15 +483,15 @@ namespace fenvovo
         }
 
         /// <summary>
-        /// A null command makes a plain submenu header, as with mnuFile or mnuPassingPoint. Without
-        /// a resource key the text comes from the command. With one, the Header is bound to that
-        /// key through the "resources" provider, so CultureResources.ChangeCulture updates it.
+        /// A null command makes a plain submenu header, as with mnuFile or mnuPassingPoint. The
+        /// Header is bound to the resource key through the "resources" provider, so
+        /// CultureResources.ChangeCulture updates it.
         /// </summary>
-        private static MenuItem AddMenuItem(ItemsControl parent, ICommand command, string resourceKey = null)
+        private static MenuItem AddMenuItem(ItemsControl parent, ICommand command, string resourceKey)
         {
             MenuItem item = new MenuItem();
             item.Command = command;
-            if (resourceKey != null) item.SetBinding(HeaderedItemsControl.HeaderProperty, new Binding(resourceKey) { Source = CultureResources.ResourceProvider });
+            item.SetBinding(HeaderedItemsControl.HeaderProperty, new Binding(resourceKey) { Source = CultureResources.ResourceProvider });
             parent.Items.Add(item);
             return item;
         }
@@ -499,13 +499,13 @@ namespace fenvovo
         /// <summary>
         /// The ButtonBase constraint lets one helper make both Button and ToggleButton. For a
         /// ToggleButton, only Command is set, so IsChecked is not tied to the command's state here.
-        /// The button shows the command's text, which for BindCommand(string) is the command name.
+        /// The button's text is bound to its resource key like a menu header.
         /// </summary>
-        private static T AddToolButton<T>(ToolBar toolBar, ICommand command) where T : ButtonBase, new()
+        private static T AddToolButton<T>(ToolBar toolBar, ICommand command, string resourceKey) where T : ButtonBase, new()
         {
             T button = new T();
             button.Command = command;
-            button.Content = ((RoutedUICommand)command).Text;
+            button.SetBinding(ContentControl.ContentProperty, new Binding(resourceKey) { Source = CultureResources.ResourceProvider });
             toolBar.Items.Add(button);
             return button;
         }
