@@ -153,6 +153,7 @@ namespace fenvovo
         /// </summary>
         private static void AddEntity(List<DxfShape> shapes, string type, List<KeyValuePair<int, string>> pairs)
         {
+            int first = shapes.Count;
             switch (type)
             {
                 case "POINT":
@@ -182,42 +183,88 @@ namespace fenvovo
                         // degrees and has its middle at 0.
                         double sweep = (Number(pairs, 51) - start) % 360;
                         if (sweep <= 0) sweep += 360;
-                        DxfShape s = new DxfShape { Type = ShapeType.arc, Pt1 = AtAngle(c, r, start),
-                            Pt2 = AtAngle(c, r, start + sweep), Pt3 = AtAngle(c, r, start + sweep / 2) };
-                        // The extent is the ends plus each of 0, 90, 180 and 270 degrees the sweep passes.
-                        s.Area = new Rect(s.Pt1, s.Pt2);
-                        for (int k = 0; k < 360; k += 90)
-                        {
-                            if (((k - start) % 360 + 360) % 360 < sweep) s.Area.Union(AtAngle(c, r, k));
-                        }
-                        shapes.Add(s);
+                        AddArc(shapes, c, r, start, sweep);
                         break;
                     }
                 case "LWPOLYLINE":
                     {
-                        // Every 10 starts a vertex and the 20 after it gives its y. Bulges (42) are
-                        // ignored, so every segment is read as a straight line.
+                        // Every 10 starts a vertex and the 20 and 42 (bulge) after it give its y and
+                        // the bend of the segment from it to the next vertex.
                         List<Point> points = new List<Point>();
+                        List<double> bulges = new List<double>();
                         foreach (KeyValuePair<int, string> pair in pairs)
                         {
-                            if (pair.Key == 10) points.Add(new Point(JgUtility.ParseStrToDouble(pair.Value), 0));
+                            if (pair.Key == 10)
+                            {
+                                points.Add(new Point(JgUtility.ParseStrToDouble(pair.Value), 0));
+                                bulges.Add(0);
+                            }
                             if (pair.Key == 20 && points.Count > 0)
                             {
                                 points[points.Count - 1] = new Point(points[points.Count - 1].X, JgUtility.ParseStrToDouble(pair.Value));
                             }
+                            if (pair.Key == 42 && points.Count > 0) bulges[points.Count - 1] = JgUtility.ParseStrToDouble(pair.Value);
                         }
                         for (int k = 1; k < points.Count; k++)
                         {
-                            AddLine(shapes, points[k - 1], points[k]);
+                            AddSegment(shapes, points[k - 1], points[k], bulges[k - 1]);
                         }
                         // Bit 1 of flag 70 closes the outline back to the first vertex.
                         if (((int)Number(pairs, 70) & 1) != 0 && points.Count > 2)
                         {
-                            AddLine(shapes, points[points.Count - 1], points[0]);
+                            AddSegment(shapes, points[points.Count - 1], points[0], bulges[points.Count - 1]);
                         }
                         break;
                     }
             }
+            // ARC, CIRCLE and LWPOLYLINE are given in their own coordinates, whose X is the negated
+            // world X when the extrusion direction is (0,0,-1); so their arcs run clockwise.
+            if (Number(pairs, 230) < 0 && type != "LINE" && type != "POINT")
+            {
+                for (int k = first; k < shapes.Count; k++)
+                {
+                    DxfShape s = shapes[k];
+                    s.Pt1.X = -s.Pt1.X;
+                    s.Pt2.X = -s.Pt2.X;
+                    s.Pt3.X = -s.Pt3.X;
+                    s.Area.X = -s.Area.Right;
+                    shapes[k] = s;
+                }
+            }
+        }
+
+        /// <summary>
+        /// A polyline segment: a line, or for a bulge b other than 0 the arc sweeping 4 * atan(b)
+        /// radians, counter-clockwise when b is positive.
+        /// </summary>
+        private static void AddSegment(List<DxfShape> shapes, Point p1, Point p2, double bulge)
+        {
+            if (bulge == 0)
+            {
+                AddLine(shapes, p1, p2);
+                return;
+            }
+            // The centre is off the chord's middle to its left by half the chord / tan(sweep / 2).
+            Vector chord = p2 - p1;
+            Point c = p1 + chord / 2 + new Vector(-chord.Y, chord.X) / (2 * Math.Tan(2 * Math.Atan(bulge)));
+            AddArc(shapes, c, (p1 - c).Length, Math.Atan2(p1.Y - c.Y, p1.X - c.X) * 180 / Math.PI, Math.Atan(bulge) * 720 / Math.PI);
+        }
+
+        /// <summary>
+        /// An arc from start sweeping the given degrees, counter-clockwise when positive.
+        /// </summary>
+        private static void AddArc(List<DxfShape> shapes, Point c, double r, double start, double sweep)
+        {
+            DxfShape s = new DxfShape { Type = ShapeType.arc, Pt1 = AtAngle(c, r, start),
+                Pt2 = AtAngle(c, r, start + sweep), Pt3 = AtAngle(c, r, start + sweep / 2) };
+            // The extent is the ends plus each of 0, 90, 180 and 270 degrees the sweep passes.
+            s.Area = new Rect(s.Pt1, s.Pt2);
+            double from = Math.Min(start, start + sweep);
+            for (int k = 0; k < 360; k += 90)
+            {
+                if (((k - from) % 360 + 360) % 360 < Math.Abs(sweep)) s.Area.Union(AtAngle(c, r, k));
+            }
+            shapes.Add(s);
         }
 
         private static void AddLine(List<DxfShape> shapes, Point p1, Point p2)

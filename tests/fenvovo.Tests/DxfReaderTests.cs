@@ -60,6 +60,29 @@ namespace fenvovo.Tests
             AssertPoint(98, 50, shapes[1].Pt2);
         }
 
+        [Fact]
+        public void ReadEntitiesBendsBulgedSegmentAndMirrorsArcWithNegativeExtrusion()
+        {
+            // The closing segment (0,0)-(10,0) takes the last vertex's bulge 1: a half circle
+            // counter-clockwise, below the chord. The arc 0 to 90 around (10,0) in its own
+            // coordinates is, with extrusion (0,0,-1), 180 to 90 clockwise around (-10,0).
+            var shapes = DxfReader.ReadEntities(WriteDxf("  0|LWPOLYLINE| 90|4| 70|1| 10|10| 20|0| 10|10| 20|10|"
+                + " 10|0| 20|10| 10|0| 20|0| 42|1|  0|ARC| 10|10| 20|0| 40|5| 50|0| 51|90| 210|0| 220|0| 230|-1|"));
+
+            Assert.Equal(ShapeType.line, shapes[2].Type);
+            Assert.Equal(ShapeType.arc, shapes[3].Type);
+            AssertPoint(0, 0, shapes[3].Pt1);
+            AssertPoint(10, 0, shapes[3].Pt2);
+            AssertPoint(5, -5, shapes[3].Pt3);
+            double d = 5 * Math.Sqrt(0.5);
+            Assert.Equal(ShapeType.arc, shapes[4].Type);
+            AssertPoint(-15, 0, shapes[4].Pt1);
+            AssertPoint(-10, 5, shapes[4].Pt2);
+            AssertPoint(-10 - d, d, shapes[4].Pt3);
+            // x from the mirrored arc to the polyline, y from the bulge to the polyline's top.
+            Assert.Equal(new Rect(-15, -5, 25, 15), DxfReader.GetDxfOffset(path));
+        }
+
         [Theory]
         [InlineData("0|SECTION|2|HEADER|0|ENDSEC|0|EOF", typeof(Exception))]
         [InlineData("0|SECTION|2|ENTITIES|0|LINE|10|1.2.3|20|0|0|ENDSEC|0|EOF", typeof(FormatException))]
