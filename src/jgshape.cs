@@ -270,6 +270,7 @@ namespace fenvovo
 
             switch (editStatus)
             {
+                case EditStatus.edit1:
                 case EditStatus.move1:
 
                     if ((shapeType == ShapeType.line) || (shapeType == ShapeType.arc))
@@ -283,6 +284,7 @@ namespace fenvovo
 
                     break;
 
+                case EditStatus.edit2:
                 case EditStatus.move2:
 
                     if ((shapeType == ShapeType.line) || (shapeType == ShapeType.arc))
@@ -298,6 +300,7 @@ namespace fenvovo
 
                     break;
 
+                case EditStatus.edit3:
                 case EditStatus.move3:
                     {
                         cnSide = ConnectSide.other;
