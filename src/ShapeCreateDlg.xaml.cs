@@ -46,6 +46,10 @@ namespace fenvovo
             this.spArcStartR.Visibility = rAxisVisibility;
             this.spArcEndR.Visibility = rAxisVisibility;
             this.spArcArcR.Visibility = rAxisVisibility;
+            // Hidden R boxes hold 0, so the checks pass and GetPoints reads R 0.
+            if (!enableRAxis)
+                foreach (TextBox tb in new[] { tbPointR, tbLineStartR, tbLineEndR, tbEllipseStartR, tbEllipseStart2R, tbArcStartR, tbArcEndR, tbArcArcR })
+                    tb.Text = "0";
         }
         #endregion
 
@@ -101,7 +105,7 @@ namespace fenvovo
                     degR1 = JgUtility.ParseStrToDouble(tbEllipseStartR.Text);
                     mmX2 = JgUtility.ParseStrToDouble(tbEllipseEndX.Text);
                     mmY2 = JgUtility.ParseStrToDouble(tbEllipseEndY.Text);
-                    degR2 = JgUtility.ParseStrToDouble(tbEllipseEndR.Text);
+                    degR2 = degR1;  // tbEllipseEndR is hidden and empty: the end takes R1
                     break;
                 case 3: // Ellipse 2点固定表示
                     type = ShapeType.ellipse;
@@ -110,14 +114,12 @@ namespace fenvovo
                     degR1 = JgUtility.ParseStrToDouble(tbEllipseStart2R.Text);
                     centerX = JgUtility.ParseStrToDouble(tbEllipseCenterX.Text);
                     centerY = JgUtility.ParseStrToDouble(tbEllipseCenterY.Text);
-                    centerR = JgUtility.ParseStrToDouble(tbEllipseCenterR.Text);
+                    centerR = degR1;    // tbEllipseCenterR is hidden and empty: the centre takes R1
                     // The centre lies halfway between the corners, so the far corner is the start
                     // mirrored through the centre. For example, start 100 and centre 150 give 100
                     // + 50 * 2 = 200.
                     mmX2 = mmX1 + (centerX - mmX1) * 2;     // X方向中心 - 始点x座標 を2倍にして余りを足す
                     mmY2 = mmY1 + (centerY - mmY1) * 2;     // Y方向中心 - 始点Y座標 を2倍にして余りを足す
-                    // tbEllipseCenterR is hidden in the XAML, so centreR is whatever text that box
-                    // holds.
                     degR2 = degR1 + (centerR - degR1) * 2;  // R方向中心 - 始点R座標 を2倍にして余りを足す
                     break;
                 case 4: // Arc
