@@ -233,6 +233,9 @@ namespace fenvovo
         return;
       }
 
+      // No drawing tool exists in modes without a make shape (see EnableShapeForMake).
+      if (jgDotShape == null) return;
+
       // The drawing tool advances its own state first; only a tool that reaches done is turned
       // into a real shape.
       jgDotShape.UpdateEditStateForMake();

@@ -178,10 +178,10 @@ namespace fenvovo
             {
                 ToolOffsetCancel();
             }
-            else if (AppSettings.ActiveEditMode != EditMode.edit && AppSettings.ActiveEditMode != EditMode.order)
+            else if (AppSettings.ActiveEditMode != EditMode.edit && AppSettings.ActiveEditMode != EditMode.order && jgDotShape != null)
             {
                 // Outside the edit and order modes, an in-progress shape is reset to the origin
-                // and redrawn.
+                // and redrawn; modes without a make shape have none (see EnableShapeForMake).
                 jgDotShape.ResetShape(0.0, 0.0, true);
                 jgDotShape.UpdateEditStateForMake();
                 UpdateOnePath(jgDotShape);
