@@ -990,6 +990,7 @@ namespace fenvovo
                 // The run's first shape ends up last, so its new Pt2 takes the type of the run's
                 // old outer end; for a single shape both branches run.
                 if (i == 0) {
+                    shape.Pt2.CreateExtendData();
                     shape.Pt2.Extend.TypeNo = endExInfo.TypeNo;
 
                     SetExtendInfoForModify(shape.Pt2, shape.ShapeType, endExInfo.TypeNo);
@@ -997,6 +998,7 @@ namespace fenvovo
                 // The run's last shape ends up first, so its new Pt1 takes the type of the run's
                 // old outer start.
                 if (i == sortList.Count - 1) {
+                    shape.Pt1.CreateExtendData();
                     shape.Pt1.Extend.TypeNo = startExInfo.TypeNo;
 
                     SetExtendInfoForModify(shape.Pt1, shape.ShapeType, startExInfo.TypeNo);
