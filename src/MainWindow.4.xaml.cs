@@ -369,10 +369,7 @@ namespace fenvovo
                 // 値を設定
                 m_imageSettingsDlg.tbFilePath.Text = ProjectMng.BkImagePath;
                 m_imageSettingsDlg.Scale = ProjectMng.ImageScale;
-                // The dialog works with transparency and the project stores opacity, so the value
-                // is inverted; an opacity of 0.8 shows as 0.2, and the Closed handler applies the
-                // same inversion on the way back.
-                m_imageSettingsDlg.ImageOpacity = 1 - ProjectMng.ImageOpacity;
+                m_imageSettingsDlg.ImageOpacity = ProjectMng.ImageOpacity;
                 m_imageSettingsDlg.RotateAngle = ProjectMng.RotateAngle;
 
                 double offsetX = ProjectMng.ImageOffsetX;
@@ -470,7 +467,7 @@ namespace fenvovo
 
                         // 画像設定
                         ProjectMng.ImageScale = dlg.Scale;
-                        ProjectMng.ImageOpacity = 1 - dlg.ImageOpacity;
+                        ProjectMng.ImageOpacity = dlg.ImageOpacity;
                         ProjectMng.RotateAngle = dlg.RotateAngle;
                         if (ProjectMng.IsAxisHorizontalX == true)
                         {
