@@ -661,6 +661,7 @@ namespace fenvovo {
                 //製図中図形の描画　ブロックまたはゾーンの場合だけ描く
                 //描画
                 if ((type == RenderPathType.online) && (ProjectMng.ToolIsShow == true)) {
+                    penExecImg.Thickness = shapeMng.ExecimgStroke;  // kept current by SetExecimgStroke (tool settings, zoom)
                     drawingContext.DrawGeometry(null, penExecImg, RenderBitmapSubExecImg(type, isRenderPt, isSelect));
                 }
 
