@@ -41,13 +41,12 @@ namespace fenvovo
             tmpShape.ShapeOffsetType = (ShapeOffsetType)tmpShape.ShapeType;
             switch (type)
             {
-                case ShapeType.arc:
+                case ShapeType.line:
                     tmpShape.ToolOffsetPt1.X = currentShape.ToolOffsetPt2.X;
                     tmpShape.ToolOffsetPt1.Y = currentShape.ToolOffsetPt2.Y;
                     tmpShape.ToolOffsetPt2.X = nextShape.ToolOffsetPt1.X;
                     tmpShape.ToolOffsetPt2.Y = nextShape.ToolOffsetPt1.Y;
-                    // An arc connector gets no middle point here; (0, 0) is stored as a
-                    // placeholder.
+                    // A line connector does not use its middle point; (0, 0) is stored.
                     tmpShape.ToolOffsetPt3.X = 0;
                     tmpShape.ToolOffsetPt3.Y = 0;
                     tmpShape.IsToolOffset = true;
@@ -62,7 +61,7 @@ namespace fenvovo
                     this.JgShapeListSupplement.Add(tmpShape);
                     break;
 
-                case ShapeType.line:
+                case ShapeType.arc:
                     {
                         JgShape tmpStartShape = null;
                         double tmpDx = 0.0f;
