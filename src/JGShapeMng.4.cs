@@ -71,7 +71,7 @@ namespace fenvovo
                         #region 始点側のToolOffsetPt3の計算
                         {
                             // Both arc-then-line and arc-then-arc pick currentShape as the
-                            // reference for direction; every other pair picks nextShape.
+                            // reference for the chord angle; every other pair picks nextShape.
                             if ((currentShape.ShapeOffsetType == ShapeOffsetType.arc && nextShape.ShapeOffsetType == ShapeOffsetType.line) || (currentShape.ShapeOffsetType == ShapeOffsetType.arc && nextShape.ShapeOffsetType == ShapeOffsetType.arc))
                             {
                                 tmpStartShape = currentShape;
@@ -92,82 +92,12 @@ namespace fenvovo
                             tmpShape.ToolOffsetPt2.X = nextShape.ToolOffsetPt1.X;
                             tmpShape.ToolOffsetPt2.Y = nextShape.ToolOffsetPt1.Y;
 
-                            JgMath.ptlinepos linere = JgMath.ptlinepos.invalid;
-                            bool isClock = true;
-                            bool isUseLine = false;
-
-                            // 次の形状がアークの場合は両アークの中心と距離から回転方向を判定する
-                            if (nextShape.ShapeOffsetType == ShapeOffsetType.arc)
-                            {
-                                double cx1 = 0;
-                                double cy1 = 0;
-                                double cx2 = 0;
-                                double cy2 = 0;
-
-                                JgMath.CenterFrom3pt(currentShape.Pt1.X, currentShape.Pt1.Y,
-                                                            currentShape.Pt2.X, currentShape.Pt2.Y,
-                                                            currentShape.Pt3.X, currentShape.Pt3.Y,
-                                                            ref cx1, ref cy1);
-                                JgMath.CenterFrom3pt(nextShape.Pt1.X, nextShape.Pt1.Y,
-                                                            nextShape.Pt2.X, nextShape.Pt2.Y,
-                                                            nextShape.Pt3.X, nextShape.Pt3.Y,
-                                                            ref cx2, ref cy2);
-
-                                double d1 = JgMath.CulcDist(cx1, cy1, currentShape.ToolOffsetPt1.X, currentShape.ToolOffsetPt1.Y, true);
-                                double d2 = JgMath.CulcDist(cx2, cy2, nextShape.ToolOffsetPt1.X, nextShape.ToolOffsetPt1.Y, true);
-                                double ctd = JgMath.CulcDist(cx1, cy1, cx2, cy2, true);
-
-                                if (d1 > d2)
-                                {
-                                    if (d1 > d2 + ctd)
-                                    {
-                                        linere = JgMath.PointLineRelation(nextShape.Pt3.X, nextShape.Pt3.Y,
-                                                                                nextShape.Pt2.X, nextShape.Pt2.Y,
-                                                                                nextShape.Pt1.X, nextShape.Pt1.Y);
-                                        isUseLine = true;
-                                    }
-                                }
-                                else
-                                {
-                                    if (d2 > d1 + ctd)
-                                    {
-                                        linere = JgMath.PointLineRelation(currentShape.Pt3.X, currentShape.Pt3.Y,
-                                                                                currentShape.Pt2.X, currentShape.Pt2.Y,
-                                                                                currentShape.Pt1.X, currentShape.Pt1.Y);
-                                        isUseLine = true;
-                                    }
-                                }
-                            }
-
-                            if (isUseLine)
-                            {
-                                // Pt3 lying to the left of the Pt2 to Pt1 line means
-                                // counter-clockwise; any other result, including invalid, is
-                                // treated as clockwise.
-                                if (linere == JgMath.ptlinepos.left)
-                                {
-                                    isClock = false;
-                                }
-                                else
-                                {
-                                    isClock = true;
-                                }
-                                isUseLine = false;
-                            }
-                            else
-                            {
-                                linere = JgMath.PointLineRelation(tmpStartShape.Pt3.X, tmpStartShape.Pt3.Y,
-                                                                            tmpStartShape.Pt2.X, tmpStartShape.Pt2.Y,
-                                                                            tmpStartShape.Pt1.X, tmpStartShape.Pt1.Y);
-                                if (linere == JgMath.ptlinepos.left)
-                                {
-                                    isClock = false;
-                                }
-                                else
-                                {
-                                    isClock = true;
-                                }
-                            }
+                            // The middle goes on the short arc around the corner: the sweep runs
+                            // clockwise (in the sense of GetArcIsClockWise) when the offset end lies
+                            // left of the line from the corner to the offset start.
+                            bool isClock = JgMath.PointLineRelation(tmpShape.ToolOffsetPt2.X, tmpShape.ToolOffsetPt2.Y,
+                                                                        currentShape.Pt2.X, currentShape.Pt2.Y,
+                                                                        tmpShape.ToolOffsetPt1.X, tmpShape.ToolOffsetPt1.Y) == JgMath.ptlinepos.left;
 
                             double newPx = 0.0f;
                             double newPy = 0.0f;
