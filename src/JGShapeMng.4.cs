@@ -63,30 +63,8 @@ namespace fenvovo
 
                 case ShapeType.arc:
                     {
-                        JgShape tmpStartShape = null;
-                        double tmpDx = 0.0f;
-                        double tmpDy = 0.0f;
-                        double startAngle = 0.0f;
-
                         #region 始点側のToolOffsetPt3の計算
                         {
-                            // Both arc-then-line and arc-then-arc pick currentShape as the
-                            // reference for the chord angle; every other pair picks nextShape.
-                            if ((currentShape.ShapeOffsetType == ShapeOffsetType.arc && nextShape.ShapeOffsetType == ShapeOffsetType.line) || (currentShape.ShapeOffsetType == ShapeOffsetType.arc && nextShape.ShapeOffsetType == ShapeOffsetType.arc))
-                            {
-                                tmpStartShape = currentShape;
-                            }
-                            else
-                            {
-                                tmpStartShape = nextShape;
-                            }
-                            tmpDx = 0.0f;
-                            tmpDy = 0.0f;
-                            startAngle = JgMath.CulcConvertRadian2Deglee(JgMath.CulcRadian(tmpStartShape.Pt1.X, tmpStartShape.Pt1.Y, tmpStartShape.Pt2.X, tmpStartShape.Pt2.Y));
-                            // This offset of half the tool size at 90 degrees to the chord is
-                            // computed but not read again in this method.
-                            JgMath.CulcDisplacement(startAngle + 90.0f, ProjectMng.ToolSize / 2.0f, ref tmpDx, ref tmpDy);
-
                             tmpShape.ToolOffsetPt1.X = currentShape.ToolOffsetPt2.X;
                             tmpShape.ToolOffsetPt1.Y = currentShape.ToolOffsetPt2.Y;
                             tmpShape.ToolOffsetPt2.X = nextShape.ToolOffsetPt1.X;
