@@ -33,7 +33,11 @@ namespace fenvovo
             // case-sensitive, so "/s:" is not recognised.
             for (int iLoop = 0; iLoop < e.Args.Count(); iLoop++)
             {
-                if (e.Args[iLoop].Substring(0, 3) == "/S:")
+                if (e.Args[iLoop].Length < 3)
+                {
+                    App.paramPath = e.Args[iLoop];
+                }
+                else if (e.Args[iLoop].Substring(0, 3) == "/S:")
                 {
                     // Everything after "/S:" is kept as the sync code.
                     App.strSyncCode = e.Args[iLoop].Substring(3, e.Args[iLoop].Length - 3);
