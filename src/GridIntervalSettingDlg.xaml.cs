@@ -87,7 +87,7 @@ namespace fenvovo
                 // DialogResult is true.
                 interval = JgUtility.ParseStrToDouble(cbGridInterval.Text);
                 // The range check below runs on this trimmed value, not on the typed text.
-                interval = JgUtility.OmitDecimals(interval, 2);
+                interval = JgUtility.OmitDecimals(interval, m_gridCode == 1 ? 3u : 2u);
 
                 // The accepted range is above 0, up to and including 100.
                 if (interval <= 0.0 || 100.0 < interval)
