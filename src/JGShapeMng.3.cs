@@ -62,8 +62,8 @@ namespace fenvovo
                         // When the first shape of the path is deleted, the next shape takes over
                         // its start-side extend data, start type and path start name, and it loses
                         // its start connection. The guard only allows this when the path end index
-                        // is above zero.
-                        if (i == startIndex && last2 > 0)
+                        // is above the path start index.
+                        if (i == startIndex && last2 > startIndex)
                         {
                             jgShapeList[i + 1].Pt1.Extend.CopyData(jgShapeList[i].Pt1.Extend);
                             jgShapeList[i + 1].IsConnectStartSide = false;
@@ -73,7 +73,7 @@ namespace fenvovo
                         // This mirrors the start case: the previous shape takes over the deleted
                         // last shape's end-side extend data, end type and path end name, and it
                         // loses its end connection.
-                        if (i == last2 && last2 > 0)
+                        if (i == last2 && last2 > startIndex)
                         {
                             jgShapeList[i - 1].Pt2.Extend.CopyData(jgShapeList[i].Pt2.Extend);
                             jgShapeList[i - 1].IsConnectEndSide = false;
