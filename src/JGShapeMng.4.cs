@@ -1052,8 +1052,8 @@ namespace fenvovo
         {
             // Points match when both coordinate differences are below 0.0025. For example, 1.000
             // and 1.002 are treated as equal.
-            double dx = Math.Abs(Math.Abs(p1.X) - Math.Abs(p2.X));
-            double dy = Math.Abs(Math.Abs(p1.Y) - Math.Abs(p2.Y));
+            double dx = Math.Abs(p1.X - p2.X);
+            double dy = Math.Abs(p1.Y - p2.Y);
 
             bool result = (dx < 0.0025 && dy < 0.0025);
             return result;
