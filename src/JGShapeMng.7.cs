@@ -51,9 +51,9 @@ namespace fenvovo
             }
             int endIndex = index;
             // The forward walk stops at the first shape whose end side is not connected, so
-            // endIndex is inclusive; if every shape to the tail is connected the loop runs off the
-            // end and endIndex equals Count, which the selection loop below then indexes.
-            for (; endIndex < shapeList.Count; ++endIndex) {
+            // endIndex is inclusive; if every shape to the tail is connected the walk stops at the
+            // last shape, so endIndex never exceeds Count - 1.
+            for (; endIndex < shapeList.Count - 1; ++endIndex) {
                 if (shapeList[endIndex].IsConnectEndSide == false) {
                     //つながっていない、もしくは先端ならそこまで
                     break;
