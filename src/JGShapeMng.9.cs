@@ -56,8 +56,8 @@ namespace fenvovo
                         Boolean bAngleConnected = Math.Abs(_baseShape.Pt2.R - shape.Pt1.R) < arcErrorSpan;
                         Boolean bAngleReconnected = Math.Abs(_baseShape.Pt2.R - shape.Pt2.R) < arcErrorSpan;
                         // Position must agree within 0.0025 on both X and Y.
-                        if (Math.Abs(Math.Abs(_baseShape.Pt2.X) - Math.Abs(shape.Pt1.X)) < 0.0025 &&
-                            Math.Abs(Math.Abs(_baseShape.Pt2.Y) - Math.Abs(shape.Pt1.Y)) < 0.0025 &&
+                        if (Math.Abs(_baseShape.Pt2.X - shape.Pt1.X) < 0.0025 &&
+                            Math.Abs(_baseShape.Pt2.Y - shape.Pt1.Y) < 0.0025 &&
                             bAngleConnected != false)
                         {
                             // A shape already joined on its start side is not taken. The scan goes
@@ -73,8 +73,8 @@ namespace fenvovo
                             }
                         }
                         // Sbs1.2 Pt2が結合すべき座標の場合
-                        else if (Math.Abs(Math.Abs(_baseShape.Pt2.X) - Math.Abs(shape.Pt2.X)) < 0.0025 &&
-                        Math.Abs(Math.Abs(_baseShape.Pt2.Y) - Math.Abs(shape.Pt2.Y)) < 0.0025)
+                        else if (Math.Abs(_baseShape.Pt2.X - shape.Pt2.X) < 0.0025 &&
+                        Math.Abs(_baseShape.Pt2.Y - shape.Pt2.Y) < 0.0025)
                         {
                             // reverseStartEnd swaps points but not the IsConnect flags, so only a
                             // shape with neither side joined is reversed.
@@ -189,7 +189,7 @@ namespace fenvovo
             if (_sortShape.IsConnectEndSide == true)
             {
                 index = jgShapeList.IndexOf(_sortShape);
-                if (index + 1 <= jgShapeList.Count)
+                if (index + 1 < jgShapeList.Count)
                 {
                     _nextShape = jgShapeList[index + 1];
                 }
@@ -277,7 +277,7 @@ namespace fenvovo
             if (_sortShape.IsConnectEndSide == true)
             {
                 index = jgShapeList.IndexOf(_sortShape);
-                if (index + 1 <= jgShapeList.Count && jgShapeList[index + 1].IsSelected == true)
+                if (index + 1 < jgShapeList.Count && jgShapeList[index + 1].IsSelected == true)
                 {
                     _nextShape = jgShapeList[index + 1];
                 }
