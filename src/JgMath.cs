@@ -72,7 +72,9 @@ namespace fenvovo
             else
             {
                 // A horizontal chord 2-3 fixes X the same way, and the line for chord 1-2 is
-                // copied in so that dY can be taken from it below.
+                // copied in so that dY can be taken from it below. If chord 1-2 is horizontal too,
+                // the three points are collinear and no centre exists.
+                if (y1 == y2) return false;
                 dX = x23;
                 a23 = a12;
                 b23 = b12;
@@ -94,8 +96,7 @@ namespace fenvovo
 
             }
             // This reads Y from the 2-3 bisector, which after a horizontal chord 2-3 holds chord
-            // 1-2's line; if both chords are horizontal the slope and offset are still zero and Y
-            // becomes zero.
+            // 1-2's line.
             dY = a23 * dX + b23;
             return true;
         }
@@ -429,7 +430,12 @@ namespace fenvovo
             // the midpoint through the given x3,y3, which sets the direction.
             double dist = CulcDist(midX, midY, x1, y1, true);
             
-            // x3 equal to midX makes the slope infinite or NaN.
+            // x3 equal to midX would make the slope infinite, so that direction is taken as vertical.
+            if (x3 == midX)
+            {
+                y3 = (y3 < midY) ? midY - dist : midY + dist;
+                return true;
+            }
             double bias = (y3 - midY) / (x3 - midX);
             double crossdist = CulcLinearCrossPointByDist(bias, dist);
 
@@ -552,7 +558,12 @@ namespace fenvovo
         public static bool CulcKeepLengthPointToPoint(double dist, double x1, double y1, ref double x2, ref double y2)
         {
             // The current direction from point 1 is kept and the point is moved to length dist; a
-            // vertical direction (x2 == x1) makes the slope infinite.
+            // vertical direction (x2 == x1) would make the slope infinite, so it is handled apart.
+            if (x2 == x1)
+            {
+                y2 = (y2 < y1) ? y1 - dist : y1 + dist;
+                return true;
+            }
             double slope = (y2 - y1) / (x2 - x1);
             double diff = CulcLinearCrossPointByDist(slope, dist);
             if (x2 < x1)
@@ -591,8 +602,13 @@ namespace fenvovo
         {
 
             // The point is moved onto the circle of the given radius about the centre, along its
-            // current direction; a point straight above or below the centre makes the slope
-            // infinite.
+            // current direction; a point straight above or below the centre would make the slope
+            // infinite, so it is handled apart.
+            if (x1 == oX)
+            {
+                y1 = (y1 < oY) ? oY - radius : oY + radius;
+                return true;
+            }
             double slope = (y1 - oY) / (x1 - oX);
             double diff = CulcLinearCrossPointByDist(slope, radius);
             if (x1 < oX)
