@@ -66,6 +66,7 @@ namespace fenvovo {
         //作図時のスナップ先の図形,点の更新
         public bool UpdateSnapPathForMake(double mmX, double mmY) {
             this.srcPointType = SnapPointType.unknown;
+            this.isGridSnapped = false;
             this.saveSnappedPath = null;
             this.saveSnappedShape = null;
             double pixelDist = snapPixelDistance;
@@ -80,6 +81,7 @@ namespace fenvovo {
         //移動時のスナップ先の図形,点の更新
         public bool UpdateSnapPathForMove(JgShape shape, SnapPointType type) {
             this.srcPointType = SnapPointType.unknown;
+            this.isGridSnapped = false;
             this.saveSnappedPath = null;
             this.saveSnappedShape = null;
             if (shape == null) {
@@ -305,7 +307,7 @@ namespace fenvovo {
             }
             if (isMinus) nearMm2 *= -1;
 
-            isGridSnapped = false;
+            if (this.saveSnappedShape != null) isGridSnapped = false;
             int status = CheckSnapPosDist(mmSrcX, mmSrcY, nearMm, nearMm2, ref pixelDist);
 
             // The grid point must lie inside the page bounds. A grid hit clears the shape and
