@@ -1172,9 +1172,12 @@ namespace fenvovo
                 m_readEndDlg.Close();
             }
 
-            // The editor now holds the same data as this window, so the project is no longer
-            // marked as edited.
-            shapeMng.IsEditedProj = false;
+            // When the editor has read the data, it holds the same data as this window, so the
+            // project is no longer marked as edited.
+            if (e.Error == null && m_isWaitSuccessed == true)
+            {
+                shapeMng.IsEditedProj = false;
+            }
 
             // ウィンドウ終了処理中の場合
             if (isWindowClosing == true)
