@@ -203,6 +203,11 @@ namespace fenvovo
                                                    isMain);
 
 
+            // 拡張延長度を設定する
+            shapeMng.UndoPrevExtendInfo(afterIndex, _afterPrevExtendInfo, true);
+            // 拡張延長度を設定する
+            shapeMng.UndoNextExtendInfo(afterIndex, _afterNextExtendInfo, true);
+
             //接続を経由していたなら接続を改めて作る
             shapeMng.ConnectShapeForUndo(afterIndex);
         }
