@@ -55,8 +55,8 @@ namespace fenvovo
             cosTh = (baVector.X*bcVector.X + baVector.Y*bcVector.Y)/
                     (Math.Sqrt(baVector.X*baVector.X + baVector.Y*baVector.Y)*
                      Math.Sqrt(bcVector.X*bcVector.X + bcVector.Y*bcVector.Y));
-            // Rounding can push cosTh just past 1 or -1, which makes Acos return NaN.
-            kaku = Math.Acos(cosTh);
+            // Rounding can push cosTh just past 1 or -1, so it is kept within that range before Acos.
+            kaku = Math.Acos(Math.Max(-1.0, Math.Min(1.0, cosTh)));
 
             return kaku;
         }
