@@ -918,31 +918,31 @@ namespace fenvovo
             sb.Append(Environment.NewLine);
             sb.Append("ImageOpacity");
             sb.Append(",");
-            sb.Append(ImageOpacity);
+            sb.Append(ImageOpacity.ToString(ParseInfo.Culture));
             sb.Append(Environment.NewLine);
             sb.Append("ImageOffsetX");
             sb.Append(",");
-            sb.Append(ImageOffsetX);
+            sb.Append(ImageOffsetX.ToString(ParseInfo.Culture));
             sb.Append(Environment.NewLine);
             sb.Append("ImageOffsetY");
             sb.Append(",");
-            sb.Append(ImageOffsetY);
+            sb.Append(ImageOffsetY.ToString(ParseInfo.Culture));
             sb.Append(Environment.NewLine);
             sb.Append("RotateCenterX");
             sb.Append(",");
-            sb.Append(RotateCenterX);
+            sb.Append(RotateCenterX.ToString(ParseInfo.Culture));
             sb.Append(Environment.NewLine);
             sb.Append("RotateCenterY");
             sb.Append(",");
-            sb.Append(RotateCenterY);
+            sb.Append(RotateCenterY.ToString(ParseInfo.Culture));
             sb.Append(Environment.NewLine);
             sb.Append("RotateAngle");
             sb.Append(",");
-            sb.Append(RotateAngle);
+            sb.Append(RotateAngle.ToString(ParseInfo.Culture));
             sb.Append(Environment.NewLine);
             sb.Append("ImageScale");
             sb.Append(",");
-            sb.Append(ImageScale);
+            sb.Append(ImageScale.ToString(ParseInfo.Culture));
 
             return sb.ToString();
         }
