@@ -1283,11 +1283,13 @@ namespace fenvovo {
                             JgScale.MmToPixel(shape.Pt1.X, true) - renderOffsetX,
                             JgScale.MmToPixel(shape.Pt1.Y, false) - renderOffsetY,
                             shape.Pt1.Extend.PointNo);
-                        RenderString(
-                            drawingContext,
-                            JgScale.MmToPixel(shape.Pt2.X, true) - renderOffsetX,
-                            JgScale.MmToPixel(shape.Pt2.Y, false) - renderOffsetY,
-                            shape.Pt2.Extend.PointNo);
+                        if (shape.Pt2.Extend != null) {
+                            RenderString(
+                                drawingContext,
+                                JgScale.MmToPixel(shape.Pt2.X, true) - renderOffsetX,
+                                JgScale.MmToPixel(shape.Pt2.Y, false) - renderOffsetY,
+                                shape.Pt2.Extend.PointNo);
+                        }
                         break;
                     //円弧図形の場合
                     case ShapeType.arc:
