@@ -565,7 +565,7 @@ namespace fenvovo
 
         /// <summary>
         /// Checks the start and the centre. The derived far corner can reach up to twice the
-        /// centre's distance from the start, and it is not checked against the ±1200 mm limit here.
+        /// centre's distance from the start, and it is also checked against the ±1200 mm limit here.
         /// </summary>
         private bool checkCreateEllipse2(ref IlligalFlag_t illigalFlag)
         {
@@ -584,12 +584,14 @@ namespace fenvovo
             double startR = JgUtility.ParseStrToDouble(tbEllipseStart2R.Text);
             double centerX = JgUtility.ParseStrToDouble(tbEllipseCenterX.Text);
             double centerY = JgUtility.ParseStrToDouble(tbEllipseCenterY.Text);
+            double endX = startX + (centerX - startX) * 2;
+            double endY = startY + (centerY - startY) * 2;
 
             if (startX < -1200.0 || startX > 1200.0)
             {
                 illigalFlag = IlligalFlag_t.X;
             }
-            else if (centerX < -1200.0 || centerX > 1200.0)
+            else if (centerX < -1200.0 || centerX > 1200.0 || endX < -1200.0 || endX > 1200.0)
             {
                 illigalFlag = IlligalFlag_t.X;
             }
@@ -597,7 +599,7 @@ namespace fenvovo
             {
                 illigalFlag = IlligalFlag_t.Y;
             }
-            else if (centerY < -1200.0 || centerY > 1200.0)
+            else if (centerY < -1200.0 || centerY > 1200.0 || endY < -1200.0 || endY > 1200.0)
             {
                 illigalFlag = IlligalFlag_t.Y;
             }
