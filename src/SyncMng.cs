@@ -589,13 +589,10 @@ namespace fenvovo
         public bool CreateMutex(string mutexName)
         {
             bool bResult = false;
-            // The mutex is kept only if this call created it; if the name already existed the
-            // instance is dropped and m_Mutex keeps its prior value, possibly null.
+            // The mutex is kept whether this call created it or opened an existing one; the
+            // result tells which.
             Mutex myMutex = new Mutex(false, mutexName, out bResult);
-            if (bResult)
-            {
-                this.m_Mutex = myMutex;
-            }
+            this.m_Mutex = myMutex;
             return bResult;
         }
 
@@ -660,10 +657,15 @@ namespace fenvovo
                     sizeLo = (uint)(memorySize % bit32);
                 }
 
-                // Handle value 0xFFFFFFFF (INVALID_HANDLE_VALUE) backs the mapping with the paging
+                // An all-ones handle value (INVALID_HANDLE_VALUE) backs the mapping with the paging
                 // file instead of a disk file.
-                m_memMemoryHandle = CreateFileMapping((UIntPtr)(0xffffffff), IntPtr.Zero,
+                m_memMemoryHandle = CreateFileMapping(UIntPtr.MaxValue, IntPtr.Zero,
                     PAGE_READWRITE, sizeHi, sizeLo, memoryName);
+                if (m_memMemoryHandle == IntPtr.Zero)
+                {
+                    Console.WriteLine(String.Format("Error CreateMemMemory. {0}", Marshal.GetLastWin32Error()));
+                    return false;
+                }
                 // Length 0 maps the whole section.
                 m_memAreaPointer = MapViewOfFile(m_memMemoryHandle, FILE_MAP_ALL_ACCESS, 0, 0, 0);
 
