@@ -719,9 +719,9 @@ namespace fenvovo
 
             int index = num;
             // Walks forwards while shapes are joined on their end side. If every shape up to the
-            // end is joined, the result equals Count, one past the last index, so callers must not
-            // index with it directly. A missing shape starts at -1 and reads list[-1].
-            for (; index < src_list.Count; ++index)
+            // end is joined, the walk stops at the last shape, so the result never exceeds
+            // Count - 1. A missing shape starts at -1 and reads list[-1].
+            for (; index < src_list.Count - 1; ++index)
             {
                 if (!src_list[index].IsConnectEndSide)
                     break;
