@@ -160,7 +160,7 @@ namespace fenvovo
                 AdjustShapeRAxis(shape, ref r1, ref r2, ref r3);
             }
 
-            if (shape.IsConnectEndSide) {
+            if (shape.IsConnectEndSide && shapeIndex + 1 < shapes.Count) {
                 JgShape nextShape = shapes[shapeIndex + 1];
 
                 double endR = JgUtility.HalfRoundDeg(shape.MirrorShape.Pt2.R);
