@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Windows;
@@ -66,6 +67,14 @@ namespace fenvovo.Tests
             status = new CulcFillet().GetCentralPointOfInscribedCircle(
                 new Point(1, 0), new Point(0, 0), new Point(0, 10), 5, ref central, ref ab, ref cb, ref arc);
             Assert.Equal(EnumAngleStatus.ContactPoinNotExitOnABLine, status);
+
+            // Points on one line, where rounding puts the cosine just past 1 or -1, are no corner.
+            status = new CulcFillet().GetCentralPointOfInscribedCircle(
+                new Point(1, 5), new Point(0, 0), new Point(2, 10), 1, ref central, ref ab, ref cb, ref arc);
+            Assert.Equal(EnumAngleStatus.ZeroAngle, status);
+            status = new CulcFillet().GetCentralPointOfInscribedCircle(
+                new Point(1, 5), new Point(0, 0), new Point(-1, -5), 1, ref central, ref ab, ref cb, ref arc);
+            Assert.Equal(EnumAngleStatus.StraightAngle, status);
         }
 
         [Fact]
@@ -118,6 +127,27 @@ namespace fenvovo.Tests
             {
                 ProjectMng.IsHomePointExist = saved;
                 File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void ProgramDataKeepsFractionsWhereTheLocaleWritesCommas()
+        {
+            CultureInfo saved = CultureInfo.CurrentCulture;
+            double opacity = ProjectMng.ImageOpacity;
+            try
+            {
+                CultureInfo.CurrentCulture = CultureInfo.GetCultureInfo("de-DE");
+                ProjectMng.ImageOpacity = 0.8;
+                string text = ProjectMng.SaveProgramDataToString(null);
+                ProjectMng.ImageOpacity = 0;
+                ProjectMng.ParseProgramData(text, null);
+                Assert.Equal(0.8, ProjectMng.ImageOpacity);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = saved;
+                ProjectMng.ImageOpacity = opacity;
             }
         }
 
