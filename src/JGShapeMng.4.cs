@@ -719,9 +719,9 @@ namespace fenvovo
 
             int index = num;
             // Walks forwards while shapes are joined on their end side. If every shape up to the
-            // end is joined, the result equals Count, one past the last index, so callers must not
-            // index with it directly. A missing shape starts at -1 and reads list[-1].
-            for (; index < src_list.Count; ++index)
+            // end is joined, the walk stops at the last shape, so the result never exceeds
+            // Count - 1. A missing shape starts at -1 and reads list[-1].
+            for (; index < src_list.Count - 1; ++index)
             {
                 if (!src_list[index].IsConnectEndSide)
                     break;
@@ -1052,8 +1052,8 @@ namespace fenvovo
         {
             // Points match when both coordinate differences are below 0.0025. For example, 1.000
             // and 1.002 are treated as equal.
-            double dx = Math.Abs(Math.Abs(p1.X) - Math.Abs(p2.X));
-            double dy = Math.Abs(Math.Abs(p1.Y) - Math.Abs(p2.Y));
+            double dx = Math.Abs(p1.X - p2.X);
+            double dy = Math.Abs(p1.Y - p2.Y);
 
             bool result = (dx < 0.0025 && dy < 0.0025);
             return result;
