@@ -80,8 +80,8 @@ namespace fenvovo
 
             //図面の図形線と交差チェック
             ret = JgMath.IsCrossLines(targetshape.Pt1.X, targetshape.Pt1.Y, targetshape.Pt2.X, targetshape.Pt2.Y, Lr1X, Lr1Y, Lr2X, Lr2Y);
-            // Lr1 and Lr2 are the middle outputs of the offset calculation, so this tests the
-            // segment joining the two offset middle points.
+            // Lr1 and Lr2 are the end outputs of the offset calculation, so this tests the
+            // segment joining the two offset end points, which closes the band at its end.
             if (ret == true)
             {
                 return true;
@@ -196,16 +196,16 @@ namespace fenvovo
             var Cy = default(double); //オフセットされたxml円の中心点
             var Sl1Pt1X = default(double); //左側オフセット弧円の始点X;
             var Sl1Pt1Y = default(double); //左側オフセット弧円の始点Y;
-            var Sl1Pt2X = default(double); //左側オフセット弧円の中点X;
-            var Sl1Pt2Y = default(double); //左側オフセット弧円の中点Y;
-            var Sl1Pt3X = default(double); //左側オフセット弧円の終点X;
-            var Sl1Pt3Y = default(double); //左側オフセット弧円の終点Y;
+            var Sl1Pt2X = default(double); //左側オフセット弧円の終点X;
+            var Sl1Pt2Y = default(double); //左側オフセット弧円の終点Y;
+            var Sl1Pt3X = default(double); //左側オフセット弧円の中点X;
+            var Sl1Pt3Y = default(double); //左側オフセット弧円の中点Y;
             var Sl2Pt1X = default(double); //右側オフセット弧円の始点X;
             var Sl2Pt1Y = default(double); //右側オフセット弧円の始点Y;
-            var Sl2Pt2X = default(double); //右側オフセット弧円の中点X;
-            var Sl2Pt2Y = default(double); //右側オフセット弧円の中点Y;
-            var Sl2Pt3X = default(double); //右側オフセット弧円の終点X;
-            var Sl2Pt3Y = default(double); //右側オフセット弧円の終点Y;
+            var Sl2Pt2X = default(double); //右側オフセット弧円の終点X;
+            var Sl2Pt2Y = default(double); //右側オフセット弧円の終点Y;
+            var Sl2Pt3X = default(double); //右側オフセット弧円の中点X;
+            var Sl2Pt3Y = default(double); //右側オフセット弧円の中点Y;
             double Radius2; //左オフセットされた弧xml円の半径
             double Radius3; //右オフセットされた弧xml円の半径
             var Pt2Tempx = default(double); //オフセットされたxml円の中心点
@@ -385,16 +385,16 @@ namespace fenvovo
             var Cy = default(double); //オフセットされたxml円の中心点
             var Sl1Pt1X = default(double); //左側オフセット弧円の始点X;
             var Sl1Pt1Y = default(double); //左側オフセット弧円の始点Y;
-            var Sl1Pt2X = default(double); //左側オフセット弧円の中点X;
-            var Sl1Pt2Y = default(double); //左側オフセット弧円の中点Y;
-            var Sl1Pt3X = default(double); //左側オフセット弧円の終点X;
-            var Sl1Pt3Y = default(double); //左側オフセット弧円の終点Y;
+            var Sl1Pt2X = default(double); //左側オフセット弧円の終点X;
+            var Sl1Pt2Y = default(double); //左側オフセット弧円の終点Y;
+            var Sl1Pt3X = default(double); //左側オフセット弧円の中点X;
+            var Sl1Pt3Y = default(double); //左側オフセット弧円の中点Y;
             var Sl2Pt1X = default(double); //右側オフセット弧円の始点X;
             var Sl2Pt1Y = default(double); //右側オフセット弧円の始点Y;
-            var Sl2Pt2X = default(double); //右側オフセット弧円の中点X;
-            var Sl2Pt2Y = default(double); //右側オフセット弧円の中点Y;
-            var Sl2Pt3X = default(double); //右側オフセット弧円の終点X;
-            var Sl2Pt3Y = default(double); //右側オフセット弧円の終点Y;
+            var Sl2Pt2X = default(double); //右側オフセット弧円の終点X;
+            var Sl2Pt2Y = default(double); //右側オフセット弧円の終点Y;
+            var Sl2Pt3X = default(double); //右側オフセット弧円の中点X;
+            var Sl2Pt3Y = default(double); //右側オフセット弧円の中点Y;
             double Radius2; //左オフセットされた弧xml円の半径
             double Radius3; //右オフセットされた弧xml円の半径
             var Pt2Tempx = default(double); //オフセットされたxml円の中心点
@@ -623,16 +623,16 @@ namespace fenvovo
             var Cy = default(double); //オフセットされたxml円の中心点
             var Sl1Pt1X = default(double); //左側オフセット弧円の始点X;
             var Sl1Pt1Y = default(double); //左側オフセット弧円の始点Y;
-            var Sl1Pt2X = default(double); //左側オフセット弧円の中点X;
-            var Sl1Pt2Y = default(double); //左側オフセット弧円の中点Y;
-            var Sl1Pt3X = default(double); //左側オフセット弧円の終点X;
-            var Sl1Pt3Y = default(double); //左側オフセット弧円の終点Y;
+            var Sl1Pt2X = default(double); //左側オフセット弧円の終点X;
+            var Sl1Pt2Y = default(double); //左側オフセット弧円の終点Y;
+            var Sl1Pt3X = default(double); //左側オフセット弧円の中点X;
+            var Sl1Pt3Y = default(double); //左側オフセット弧円の中点Y;
             var Sl2Pt1X = default(double); //右側オフセット弧円の始点X;
             var Sl2Pt1Y = default(double); //右側オフセット弧円の始点Y;
-            var Sl2Pt2X = default(double); //右側オフセット弧円の中点X;
-            var Sl2Pt2Y = default(double); //右側オフセット弧円の中点Y;
-            var Sl2Pt3X = default(double); //右側オフセット弧円の終点X;
-            var Sl2Pt3Y = default(double); //右側オフセット弧円の終点Y;
+            var Sl2Pt2X = default(double); //右側オフセット弧円の終点X;
+            var Sl2Pt2Y = default(double); //右側オフセット弧円の終点Y;
+            var Sl2Pt3X = default(double); //右側オフセット弧円の中点X;
+            var Sl2Pt3Y = default(double); //右側オフセット弧円の中点Y;
             double Radius2; //左オフセットされた弧xml円の半径
             double Radius3; //右オフセットされた弧xml円の半径
             double Pt2Tempx; //楕円の中心点
