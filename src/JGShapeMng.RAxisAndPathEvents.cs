@@ -346,9 +346,11 @@ namespace fenvovo
                         break;
                     }
 
-                // An arc is shifted as a whole so that its span stays as computed. Example:
-                // tentative start 40, end 100 and middle 70, with newStartR 45, give end 105 and
-                // middle 75. This case reads shapeIndex - 1, so a previous shape must exist.
+                // An arc is shifted as a whole so that its span stays as computed: newStartR, the
+                // joint r1 plus the other half of the gap, is the arc's own tentative start in r1's
+                // winding. Example: previous end 380 and tentative start 40, end 100 and middle 70
+                // give the joint 390, newStartR 400, end 460 and middle 430. This case reads
+                // shapeIndex - 1, so a previous shape must exist.
                 case ShapeType.arc: {
                         List<JgShape> shapes = jgShapeList;
                         int shapeIndex = shapes.IndexOf(shape);
