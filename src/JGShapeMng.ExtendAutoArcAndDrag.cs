@@ -17,7 +17,7 @@ namespace fenvovo {
     /// </summary>
     partial class JGShapeMng {
 
-        #region private advantage
+        #region ExtendInfo
 
         /// <summary>
         /// 各線の拡張情報にパワー値などをセットする

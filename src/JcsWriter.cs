@@ -100,7 +100,7 @@ namespace fenvovo
                                 string type = "PTP";
                                 if (shape.Pt1.Extend != null)
                                 {
-                                    type = shape.Pt1.Extend.TypeJcs;      // #5518 始点のスポットタイプはそのままJCS出力する。
+                                    type = shape.Pt1.Extend.TypeJcs;      // 始点のスポットタイプはそのままJCS出力する。
                                     switch(type)
                                     {
                                         case "RA_S":
@@ -109,7 +109,7 @@ namespace fenvovo
                                         case "CA_S":
                                         case "CA_P1":
                                         case "CA_P2":
-                                            type = shape.Pt1.Extend.TypeJcs;      // #5518 始点のスポットタイプはそのままJCS出力する。
+                                            type = shape.Pt1.Extend.TypeJcs;      // 始点のスポットタイプはそのままJCS出力する。
                                             break;
                                     }
 

@@ -9,7 +9,7 @@ using Microsoft.Win32;
 namespace fenvovo {
     public partial class MainWindow {
 
-        #region ** PM2.0 : Execute Methods **
+        #region ** Execute Methods **
         /// <summary>
         /// Pressing this a second time sets the active layer to none, not back to main. Drawing
         /// commands stay disabled until another layer is chosen.
