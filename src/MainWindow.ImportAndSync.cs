@@ -988,7 +988,7 @@ namespace fenvovo
             string eventName = string.Format(Properties.Resources.SyncWriteEndEventName, syncMng.SyncCode);
 
             // シグナル状態になるまで待機
-            int event_ret = syncMng.WaitForEventObject(eventName, 60000);
+            int event_ret = syncMng.WaitForEventObject(eventName, WAIT_TIME);
 
             // キャンセルされなかった場合
             if (m_isWaitCanceled == false)
@@ -1121,7 +1121,7 @@ namespace fenvovo
             }
 
             // シグナル状態になるまで待機
-            int event_ret = syncMng.WaitForEventObject(eventName2, 60000);
+            int event_ret = syncMng.WaitForEventObject(eventName2, WAIT_TIME);
 
             // キャンセルされなかった場合
             if (m_isWaitCanceled == false)
