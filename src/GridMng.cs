@@ -265,13 +265,13 @@ namespace fenvovo
                         //X
                         if (!isY)
                         {
-                            line.X1 = (double)targetPosEnd;
+                            line.X1 = targetPosEnd;
                             // The line starts at the other axis's negated offset, never below 0,
                             // and its length is capped by both the screen size and the canvas
                             // size. An offset of -300 starts it at 300, and an offset of 200
                             // starts it at 0.
                             line.Y1 = ((0 >(otherOffsetVal * -1)) ? 0 : (otherOffsetVal * -1));
-                            line.X2 = (double)targetPosEnd;
+                            line.X2 = targetPosEnd;
                             line.Y2 = line.Y1 + displayHeight < m_canvas.ActualHeight ? line.Y1 + displayHeight : m_canvas.ActualHeight;
                         }
                         //Y
@@ -280,9 +280,9 @@ namespace fenvovo
                             // Same rule as for vertical lines, using m_offset_x, which is the
                             // other offset for horizontal lines.
                             line.X1 = ((0 > (m_offset_x * -1)) ? 0 : (m_offset_x * -1));
-                            line.Y1 = (double)targetPosEnd;
+                            line.Y1 = targetPosEnd;
                             line.X2 = line.X1 + displayWidth < m_canvas.ActualWidth ? line.X1 + displayWidth : m_canvas.ActualWidth;
-                            line.Y2 = (double)targetPosEnd;
+                            line.Y2 = targetPosEnd;
                         }
 
                         //原点ラインの場合

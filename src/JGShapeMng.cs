@@ -988,7 +988,7 @@ namespace fenvovo
             int num;
             for (num = 0; num < count; num++)
             {
-                _pointnamedata name = (_pointnamedata)_nameList[num];
+                _pointnamedata name = _nameList[num];
                 if (typeid == name.No)
                 {
                     if (name.TypeName != null)

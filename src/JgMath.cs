@@ -569,12 +569,12 @@ namespace fenvovo
             if (x2 < x1)
             {
                 x2 = x1 - diff;
-                y2 = y1 - (slope * (double)diff);
+                y2 = y1 - (slope * diff);
             }
             else
             {
                 x2 = x1 + diff;
-                y2 = y1 + (slope * (double)diff);
+                y2 = y1 + (slope * diff);
             }
 
             return true;
@@ -614,12 +614,12 @@ namespace fenvovo
             if (x1 < oX)
             {
                 x1 = oX - diff;
-                y1 = oY - (slope * (double)diff);
+                y1 = oY - (slope * diff);
             }
             else
             {
                 x1 = oX + diff;
-                y1 = oY + (slope * (double)diff);
+                y1 = oY + (slope * diff);
             }
 
             return true;

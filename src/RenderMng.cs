@@ -98,12 +98,12 @@ namespace fenvovo {
         private double renderOffsetY = 0d;
 
         /// <summary>描画領域サイズ（プライマリスクリーンの幅・高さ）</summary>
-        private int dispSizeX = (int)System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width;
+        private int dispSizeX = System.Windows.Forms.Screen.PrimaryScreen.Bounds.Width;
         /// <summary>
         /// The screen size is read once, when the field is initialised. Both bitmaps and every
         /// visibility test use it, so a later change of screen resolution is not picked up.
         /// </summary>
-        private int dispSizeY = (int)System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height;
+        private int dispSizeY = System.Windows.Forms.Screen.PrimaryScreen.Bounds.Height;
 
         /// <summary>
         /// コンストラクタ

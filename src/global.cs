@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Reflection;
 
-using rc = System.Globalization.CultureInfo;
 
 namespace fenvovo
 {

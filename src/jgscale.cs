@@ -292,9 +292,9 @@ namespace fenvovo
         public static double MmToPixelNoScale(double x_dMm)
         {
             // Uses the DPI only and ignores ActualScale. At 96 DPI, 25.4 mm gives 96 px.
-            double dAns = (double)x_dMm * valueDPI;
+            double dAns = x_dMm * valueDPI;
             dAns /= 25.4;
-            return Math.Round((double)dAns, 4);
+            return Math.Round(dAns, 4);
         }
 
         /// <summary>
@@ -578,10 +578,10 @@ namespace fenvovo
                 // Without mirroring, PageMinPosX is added. With mirroring the result is
                 // PageMaxPosX minus the value. Example: with PageMaxPosX 500, the value 120
                 // becomes 380.
-                ofs = (double)ProjectMng.PageMinPosX;
+                ofs = ProjectMng.PageMinPosX;
                 if (ProjectMng.IsNeedReverseHorizontal == true)
                 {
-                    ofs = (double)ProjectMng.PageMaxPosX * -1;
+                    ofs = ProjectMng.PageMaxPosX * -1;
                 }
                 ans = mmValue + ofs;
                 if (ProjectMng.IsNeedReverseHorizontal == true)
@@ -591,10 +591,10 @@ namespace fenvovo
             }
             else
             {
-                ofs = (double)ProjectMng.PageMinPosY;
+                ofs = ProjectMng.PageMinPosY;
                 if (ProjectMng.IsNeedReverseVertical == true)
                 {
-                    ofs = (double)ProjectMng.PageMaxPosY * -1;
+                    ofs = ProjectMng.PageMaxPosY * -1;
                 }
                 ans = mmValue + ofs;
                 if (ProjectMng.IsNeedReverseVertical == true)
@@ -621,20 +621,20 @@ namespace fenvovo
             {
                 // Exact inverse of ConvertForExternalData. With PageMaxPosX 500 mirrored, 380
                 // returns to 120.
-                ofs = (double)ProjectMng.PageMinPosX;
+                ofs = ProjectMng.PageMinPosX;
                 if (ProjectMng.IsNeedReverseHorizontal == true)
                 {
-                    ofs = (double)ProjectMng.PageMaxPosX * -1;
+                    ofs = ProjectMng.PageMaxPosX * -1;
                     ans = ans * -1;
                 }
                 ans = ans - ofs;
             }
             else
             {
-                ofs = (double)ProjectMng.PageMinPosY;
+                ofs = ProjectMng.PageMinPosY;
                 if (ProjectMng.IsNeedReverseVertical == true)
                 {
-                    ofs = (double)ProjectMng.PageMaxPosY * -1;
+                    ofs = ProjectMng.PageMaxPosY * -1;
                     ans = ans * -1;
                 }
                 ans = ans - ofs;
