@@ -1174,7 +1174,7 @@ namespace fenvovo
 
             // When the editor has read the data, it holds the same data as this window, so the
             // project is no longer marked as edited.
-            if (e.Error == null && m_isWaitSuccessed == true)
+            if (m_isWaitSuccessed == true)
             {
                 shapeMng.IsEditedProj = false;
             }
