@@ -675,7 +675,7 @@ namespace fenvovo
                     else
                     {
                         maxX = centerX + radius;
-                        if (angle3 > 90)
+                        if (angle1 < 90 || angle3 > 90)
                         {
                             maxY = centerY + radius;
                         }
@@ -683,7 +683,7 @@ namespace fenvovo
                         {
                             maxY = Math.Max(y1, y3);
                         }
-                        if (angle3 > 180)
+                        if (angle1 < 180 || angle3 > 180)
                         {
                             minX = centerX - radius;
                         }
@@ -691,7 +691,7 @@ namespace fenvovo
                         {
                             minX = Math.Min(x1, x3);
                         }
-                        if (angle3 > 270)
+                        if (angle1 < 270 || angle3 > 270)
                         {
                             minY = centerY - radius;
                         }

@@ -88,6 +88,11 @@ namespace fenvovo.Tests
             {
                 Rect area = JcsReader.GetObjectArea(path);
                 Assert.Equal(new Rect(-1.5, 0, 13.5, 6.25), area);
+
+                // An arc from 53 degrees round through 90, 180 and 270 to 37 spans the whole circle.
+                File.WriteAllText(path, "JR Points_CSV\r\nCP_S,6.000,8.000,0.000,0.00\r\nARC,-10.000,0.000,0.000,0.00\r\nCP_E,8.000,6.000,0.000,0.00\r\n");
+                area = JcsReader.GetObjectArea(path);
+                Assert.Equal(new Rect(-10, -10, 20, 20), new Rect(Math.Round(area.X, 6), Math.Round(area.Y, 6), Math.Round(area.Width, 6), Math.Round(area.Height, 6)));
             }
             finally { File.Delete(path); }
         }
