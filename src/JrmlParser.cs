@@ -629,6 +629,7 @@ namespace fenvovo
             int cnt1;
             XmlNodeList nodelist = node.ChildNodes;
             int num = nodelist.Count;
+            string impData = string.Empty;
             for (int cnt2 = 0; cnt2 < num; cnt2++)
             {
                 if (nodelist[cnt2].Name == Tag_JGProject)
@@ -653,12 +654,10 @@ namespace fenvovo
                     {
                         if (nodelist[cnt2].Attributes[cnt1].Name == Atr_JGStringData)
                         {
-                            JcsReader jcsReader = new JcsReader();
-                            jcsReader.SetReadInfo(m_shapeMng);
-                            // Each JGImport element is read on its own with a new JcsReader. The
-                            // chunks written by WriteXml arrive as separate ReadFromString calls
-                            // in document order.
-                            jcsReader.ReadFromString(nodelist[cnt2].Attributes[cnt1].Value, LayerType.import);
+                            // WriteXml cuts the import data into chunks at any character, and only
+                            // the first holds the header, so the chunks are joined in document
+                            // order and read once below.
+                            impData += nodelist[cnt2].Attributes[cnt1].Value;
                         }
                     }
                 }
@@ -676,6 +675,9 @@ namespace fenvovo
                     }
                 }
             }
+            JcsReader impReader = new JcsReader();
+            impReader.SetReadInfo(m_shapeMng);
+            impReader.ReadFromString(impData, LayerType.import);
         }
 
         /// <summary>
