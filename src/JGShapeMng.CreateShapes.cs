@@ -656,15 +656,14 @@ namespace fenvovo
         else if (s.ShapeType == ShapeType.arc && s.IsSelected == true)
         {
           // Pt3 is passed as the middle point, so the arc runs Pt1 to Pt3 to Pt2. If no centre
-          // comes back from the three points, the midpoint of Pt1 and Pt2 is used instead.
+          // comes back from the three points, the midpoint of Pt1 and Pt2 is used instead. The R
+          // is the mean of the two end R values either way.
           bool r = JgMath.CenterFrom3pt(s.Pt1.X, s.Pt1.Y, s.Pt3.X, s.Pt3.Y, s.Pt2.X, s.Pt2.Y, ref centerX, ref centerY);
+          centerR = (s.Pt1.R + s.Pt2.R) / 2d;
           if (!r)
           {
-            // Only in this fallback is centerR set; otherwise the R from the previous selected
-            // shape in the loop is carried over.
             centerX = (s.Pt1.X + s.Pt2.X) / 2;
             centerY = (s.Pt1.Y + s.Pt2.Y) / 2;
-            centerR = (s.Pt1.R + s.Pt2.R) / 2d;
           }
 
           // 距離判定
