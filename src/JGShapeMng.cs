@@ -976,7 +976,7 @@ namespace fenvovo
         }
 
         /// <summary>
-        /// Finds the first name entry whose No matches the point's TypeNo. An explicit TypeName
+        /// Finds the first name entry whose No matches the point's TypeNo. A non-empty TypeName
         /// wins over the language-specific names. If there is no Extend or no match, the result is
         /// an empty string.
         /// </summary>
@@ -991,7 +991,7 @@ namespace fenvovo
                 _pointnamedata name = _nameList[num];
                 if (typeid == name.No)
                 {
-                    if (name.TypeName != null)
+                    if (!string.IsNullOrEmpty(name.TypeName))
                     {
                         return name.TypeName;
                     }

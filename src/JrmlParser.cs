@@ -938,10 +938,10 @@ namespace fenvovo
                 _pointnamedata nameData = m_shapeMng.NameList[i];
                 if (typeNo == nameData.No)
                 {
-                    // Any non-null TypeName, an empty one included, is returned before the
-                    // language names. NameJp is used only when the app language is Japanese; every
-                    // other language gets NameEn.
-                    if (nameData.TypeName != null)
+                    // A TypeName is returned before the language names. An empty one, as a saved
+                    // entry without a TypeName reads back, counts as none. NameJp is used only when
+                    // the app language is Japanese; every other language gets NameEn.
+                    if (!String.IsNullOrEmpty(nameData.TypeName))
                         return nameData.TypeName;
                     else if (Settings.Default.appLanguage == CultureString.JPNString)
                         return nameData.NameJp;

@@ -136,6 +136,38 @@ namespace fenvovo.Tests
         }
 
         [Fact]
+        public void SavedNameWithoutTypeNameShowsItsLanguageNameWhenRead()
+        {
+            string path = Path.GetTempFileName();
+            string language = Properties.Settings.Default.appLanguage;
+            try
+            {
+                var names = new List<_pointnamedata> { new _pointnamedata { No = 1, NameJp = "始点", NameEn = "Start" } };
+                new JrmlParser().WriteJrmlData(path, new List<JgShape>(), names);
+                XmlDocument doc = new XmlDocument();
+                doc.Load(path);
+
+                JGShapeMng mng = (JGShapeMng)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(JGShapeMng));
+                typeof(JGShapeMng).GetField("_nameList", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(mng, new List<_pointnamedata>());
+                JrmlParser parser = new JrmlParser();
+                typeof(JrmlParser).GetField("m_shapeMng", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(parser, mng);
+                typeof(JrmlParser).GetMethod("ParseNameList", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(parser, new object[] { doc.SelectSingleNode("//NameList") });
+
+                JgPoint point = new JgPoint();
+                point.CreateExtendData();
+                point.Extend.TypeNo = 1;
+                Properties.Settings.Default.appLanguage = CultureString.EngString;
+                Assert.Equal("Start", typeof(JrmlParser).GetMethod("getShapeTooltip", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(parser, new object[] { point }));
+                Assert.Equal("Start", typeof(JGShapeMng).GetMethod("getTooltipName", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(mng, new object[] { point }));
+            }
+            finally
+            {
+                Properties.Settings.Default.appLanguage = language;
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
         public void ProgramDataKeepsFractionsWhereTheLocaleWritesCommas()
         {
             CultureInfo saved = CultureInfo.CurrentCulture;
