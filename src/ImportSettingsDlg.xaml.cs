@@ -126,8 +126,9 @@ namespace fenvovo
 
                 // Each branch picks the drawing corner that becomes the origin after mirroring and
                 // swapping. A mirrored axis uses the negated far edge, since after the flip that
-                // edge is the smallest coordinate. Example: Left=10, Right=50 with horizontal flip
-                // gives inputX=-50.
+                // edge is the smallest coordinate. As in PointConverter, the horizontal flag
+                // negates y and the vertical flag x. Example: horizontal X, Left=10, Right=50 with
+                // the vertical flip gives inputX=-50.
                 if (ProjectMng.IsAxisHorizontalX == true)
                 {
                     if (bolReverseXY == false)

@@ -90,9 +90,9 @@ namespace fenvovo
             //オフセットされた円と図面の図形線の交点を算出 1
             AngleCnv(JgMath.CulcConvertRadian2Deglee(JgMath.CulcRadian(cX, Cy, Sl1Pt1X, Sl1Pt1Y)), out Sangle);
 
-            // The start, middle and end angles around the common center give the arc's sweep. The
-            // middle angle is needed to tell which of the two possible sweeps between start and
-            // end the arc covers.
+            // Despite their names, Mangle holds the end angle (Lr1) and Eangle the middle angle
+            // (Sl1Pt2), the order GetClockWise takes them in. The middle angle tells which of the
+            // two possible sweeps between start and end the arc covers.
             AngleCnv(JgMath.CulcConvertRadian2Deglee(JgMath.CulcRadian(cX, Cy, Lr1X, Lr1Y)), out Mangle);
 
             AngleCnv(JgMath.CulcConvertRadian2Deglee(JgMath.CulcRadian(cX, Cy, Sl1Pt2X, Sl1Pt2Y)), out Eangle);
